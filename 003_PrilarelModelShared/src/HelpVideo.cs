@@ -1,0 +1,11 @@
+namespace Prilarel.Model.Shared
+{
+    public enum HelpVideo
+    {
+        Community,
+        Connections,
+        IndicatorsAndAlgorithms,
+        StrategyDesktop,
+        StandardDesktop
+    }
+}

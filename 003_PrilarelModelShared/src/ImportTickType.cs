@@ -1,0 +1,11 @@
+namespace Prilarel.Model.Shared
+{
+    public enum ImportTickType
+    {
+        Ask,
+        Bid,
+        BidAsk,
+        Trade,
+        TradeBidAsk
+    }
+}

@@ -1,0 +1,6 @@
+namespace Prilarel.Model.Shared;
+
+public enum JsonTemplateType
+{
+    ExtendedStrategy
+}

@@ -1,0 +1,10 @@
+namespace Prilarel.Model.Shared
+{
+    public enum OptimizationChartType
+    {
+        BarChart,
+        PointChart,
+        SurfaceChart,
+        HeatMap
+    }
+}

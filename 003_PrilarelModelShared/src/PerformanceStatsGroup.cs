@@ -1,0 +1,13 @@
+namespace Prilarel.Model.Shared
+{
+    public enum PerformanceStatsGroup
+    {
+        Custom,
+        IndexMetrics,
+        Losing,
+        Metrics,
+        Summary,
+        Total,
+        Winning
+    }
+}

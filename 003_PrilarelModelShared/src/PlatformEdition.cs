@@ -1,0 +1,9 @@
+namespace Prilarel.Model.Shared
+{
+    public enum PlatformEdition
+    {
+        Community,
+        Standard,
+        Hybrid
+    }
+}

@@ -1,0 +1,11 @@
+namespace Prilarel.Model.Shared
+{
+    public enum PortfolioControlState 
+    {
+        Initializing,
+        Pausing,
+        Ready,
+        Running,
+        Starting,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Prilarel.Model.Shared
+{
+    public enum PortfolioStatus 
+    {
+        Finalized,
+        Initialized,
+        Pause,
+        Reset,
+        Start
+    }
+}

@@ -1,0 +1,9 @@
+namespace Prilarel.Model.Shared
+{
+    public enum PortfolioType
+    {
+        Automated,
+        Manual,
+        Paper
+    }
+}

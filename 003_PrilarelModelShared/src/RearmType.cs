@@ -1,0 +1,12 @@
+namespace Prilarel.Model.Shared
+{
+    public enum RearmType
+    {
+        Immediately,
+        Never,
+        OnConditionReversed,
+        OnPortfolioStart,
+        OnTimeElapsed,
+        RemoveAlert
+    }
+}

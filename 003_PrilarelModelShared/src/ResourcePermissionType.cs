@@ -1,0 +1,8 @@
+namespace Prilarel.Model.Shared
+{
+    public enum ResourcePermissionType
+    {
+        Custom,
+        System,
+    }
+}

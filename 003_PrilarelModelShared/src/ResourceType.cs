@@ -1,0 +1,31 @@
+namespace Prilarel.Model.Shared
+{
+    public enum ResourceType
+    {
+        AddOn,
+        Alert,
+        TradeManagementStrategy,
+        BarType,
+        BrokerConnection,
+        ChartTemplate,
+        Commission,
+        DataConnection,
+        DataSource,
+        Desktop,
+        DesktopTemplate,
+        Drawing,
+        DynamicAllocation,
+        Exchange,
+        Indicator,
+        None,
+        OptimizationAlgorithm,
+        PerformanceMetric,
+        RiskManagement,
+        Slippage,
+        SymbolGroup,
+        TaxSystem,
+        ThemeTemplate,
+        TradingStrategy,
+        Workspace
+    }
+}

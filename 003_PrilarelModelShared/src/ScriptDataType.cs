@@ -1,0 +1,29 @@
+namespace Prilarel.Model.Shared
+{
+    public enum ScriptDataType
+    {
+        Byte,
+        ByteArray,
+        Boolean,
+        BooleanArray,
+        DateTime,
+        DateTimeArray,
+        Double,
+        DoubleArray,
+        Drawing,
+        Indicator,
+        Integer,
+        IntegerArray,
+        EnumDataType,
+        None,
+        String,
+        StringArray,
+        Symbol,
+        SymbolArray,
+        CustomEnum,
+        Color,
+        Font,
+        SymbolInfo,
+        Stroke
+    }
+}

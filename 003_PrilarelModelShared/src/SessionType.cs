@@ -1,0 +1,8 @@
+namespace Prilarel.Model.Shared
+{
+    public enum SessionType
+    {
+        RTH,
+        ETH
+    }
+}

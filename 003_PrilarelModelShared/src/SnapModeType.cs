@@ -1,0 +1,11 @@
+namespace Prilarel.Model.Shared
+{
+    public enum SnapModeType
+    {
+        Close,
+        High,
+        Low,
+        None,
+        Open
+    }
+}

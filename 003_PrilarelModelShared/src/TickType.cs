@@ -1,0 +1,10 @@
+namespace Prilarel.Model.Shared
+{
+    public enum TickType
+    {
+        Ask,
+        Bid,
+        LastTrade,
+        NotLastTrade
+    }
+}

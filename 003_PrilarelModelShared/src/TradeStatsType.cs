@@ -1,0 +1,35 @@
+namespace Prilarel.Model.Shared
+{
+    public enum TradeStatsType
+    {
+        AverageBars,
+        AverageCommission,
+        AverageDays,
+        AverageTime,
+        AveragePricePercentChange,
+        AverageProfitLoss,
+        AverageProfitLossDay,
+        AverageProfitLossPercent,
+        AverageSlippageCost,
+        AverageValue,
+        CommissionTotal,
+        CumulativeProfit,
+        EntryEfficiency,
+        ExitEfficiency,
+        Expectancy,
+        LuckCoefficient,
+        MaxConsecLosing,
+        MaxConsecWinnings,
+        PayoffRatio,
+        WinRate,
+        ProfitFactor,
+        ProfitLoss,
+        ProfitLossUnits,
+        SlippageCostTotal,
+        SQN,
+        STDEV,
+        TotalEfficiency,
+        TradeCount,
+        WinLossRatio
+    }
+}

@@ -1,0 +1,9 @@
+namespace Prilarel.Model.Shared
+{
+    public enum TradeStatusType
+    {
+        Open,
+        Closed,
+        Any
+    }
+}

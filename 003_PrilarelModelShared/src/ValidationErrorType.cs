@@ -1,0 +1,13 @@
+namespace Prilarel.Model.Shared
+{
+    public enum ValidationErrorType
+    {
+        InvalidSymbolData,
+        InvalidMissingSymbols,
+        InvalidOptimizationScript,
+        InvalidOptimizationSettings,
+        InvalidScriptArguments,
+        InvalidScriptCompilation,
+        InvalidMissingTradingStrategy,
+    }
+}
