@@ -8,6 +8,24 @@ public static class EnumerableExtensions
 	public static (TSource min, TSource max) GetHighLowRange<TSource>(this IEnumerable<TSource> items)
 		where TSource : struct, IComparable, IMinMaxValue<TSource>
 		=> items.GetHighLowRange(i => i, i => i);
+
+	/// <summary>
+	/// The lowest lowSelector value and the highest highSelector value; an empty sequence gives
+	/// (MaxValue, MinValue).
+	/// </summary>
+	public static (TValue min, TValue max) GetHighLowRange<TSource, TValue>(this IEnumerable<TSource> items,
+		Func<TSource, TValue> lowSelector, Func<TSource, TValue> highSelector)
+		where TValue : struct, IComparable, IMinMaxValue<TValue>
+	{
+		var (min, max) = (TValue.MaxValue, TValue.MinValue);
+		foreach (var item in items)
+		{
+			var (low, high) = (lowSelector(item), highSelector(item));
+			if (low.CompareTo(min) < 0) min = low;
+			if (high.CompareTo(max) > 0) max = high;
+		}
+		return (min, max);
+	}
 	
 	/// <summary>
 	/// Any and Min each enumerate items, so a one-shot or costly sequence runs twice.
