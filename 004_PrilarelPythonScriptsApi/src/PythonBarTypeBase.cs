@@ -8,7 +8,7 @@ using Prilarel.Model.Shared;
 namespace Prilarel.Python.Scripts.Api;
 
 [GeneratorIgnore]
-public abstract class PythonBarTypeBase:BarType
+public abstract class PythonBarTypeBase:global::Prilarel.Scripts.Api.Bases.BarType
 {
     protected object? _pythonScript = null;
 

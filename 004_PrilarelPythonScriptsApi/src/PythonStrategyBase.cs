@@ -64,7 +64,7 @@ public abstract class PythonStrategyBase : Strategy
         }
     }
 
-    protected internal override void OnOrderFillUpdate(Scripts.Api.Interfaces.Orders.IOrder order)
+    protected internal override void OnOrderFillUpdate(global::Prilarel.Scripts.Api.Interfaces.Orders.IOrder order)
     {
         base.OnOrderFillUpdate(order);
 
@@ -79,7 +79,7 @@ public abstract class PythonStrategyBase : Strategy
         }
     }
 
-    protected internal override void OnOrderUpdate(Scripts.Api.Interfaces.Orders.IOrder order)
+    protected internal override void OnOrderUpdate(global::Prilarel.Scripts.Api.Interfaces.Orders.IOrder order)
     {
         base.OnOrderUpdate(order);
 
@@ -124,5 +124,5 @@ public abstract class PythonStrategyBase : Strategy
         }
     }
 
-    public new Scripts.Api.Models.BarSeries GetBars(Scripts.Api.Models.BarSeriesInfo barSeriesInfo) => base.GetBars(barSeriesInfo);
+    public new global::Prilarel.Scripts.Api.Models.BarSeries GetBars(global::Prilarel.Scripts.Api.Models.BarSeriesInfo barSeriesInfo) => base.GetBars(barSeriesInfo);
 }

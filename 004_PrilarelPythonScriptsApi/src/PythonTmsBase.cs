@@ -34,7 +34,7 @@ public abstract class PythonTmsBase : TradeManagementStrategy
         }
     }
 
-    protected internal override void OnEntryOrder(Scripts.Api.Interfaces.Orders.IOrder order)
+    protected internal override void OnEntryOrder(global::Prilarel.Scripts.Api.Interfaces.Orders.IOrder order)
     {
         base.OnEntryOrder(order);
 
@@ -43,7 +43,7 @@ public abstract class PythonTmsBase : TradeManagementStrategy
             _pythonScript?.on_entry_order(order);
         }
     }
-    protected internal override void OnOrderUpdate(Scripts.Api.Interfaces.Orders.IOrder order)
+    protected internal override void OnOrderUpdate(global::Prilarel.Scripts.Api.Interfaces.Orders.IOrder order)
     {
         base.OnOrderUpdate(order);
 
@@ -84,5 +84,5 @@ public abstract class PythonTmsBase : TradeManagementStrategy
         }
     }
 
-    public new Scripts.Api.Models.BarSeries GetBars(Scripts.Api.Models.BarSeriesInfo barSeriesInfo) => base.GetBars(barSeriesInfo);
+    public new global::Prilarel.Scripts.Api.Models.BarSeries GetBars(global::Prilarel.Scripts.Api.Models.BarSeriesInfo barSeriesInfo) => base.GetBars(barSeriesInfo);
 }
