@@ -20,6 +20,14 @@ namespace Prilarel.Scripts.Api
         }
 
         /// <summary>
+        /// Projects each item of a series, giving a series. The selector runs on every read.
+        /// </summary>
+        public static ISeries<TResult> Select<TSource, TResult>(this ISeries<TSource> source, Func<TSource, TResult> selector)
+        {
+            return new SeriesTransform<TSource, TResult>(source, selector);
+        }
+
+        /// <summary>
         /// Uses binary search to find a specific item in a collection.
         /// </summary>
         public static int BinarySearch<TItem>(this IReadOnlyList<TItem> items, TItem item)

@@ -10,7 +10,7 @@ namespace Prilarel.Scripts.Api
         /// <summary>
         /// Performs a conversion based on transaction direction
         /// </summary>
-        public static int AsInt(this OrderDirection direction) => direction == OrderDirection.Buy ? 1 : -1;
+        public static int AsInt(this OrderDirection direction) => direction == OrderDirection.Long ? 1 : -1;
 
         /// <summary>
         /// Performs a conversion based on action type

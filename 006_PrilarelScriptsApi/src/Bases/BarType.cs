@@ -75,5 +75,5 @@ public abstract class BarType : SymbolScript
     /// <summary>
     /// Parameter values joined by '/': values 5 and 10 give "5/10".
     /// </summary>
-    public virtual string InputParameterDisplayString => string.Join('/', GetParametersSafe().Values.Select(p => p.Value));
+    public virtual string InputParameterDisplayString => string.Join('/', this.GetParametersSafe().Values.Select(p => p.Value));
 }

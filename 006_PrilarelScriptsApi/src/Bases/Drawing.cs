@@ -42,7 +42,7 @@ public abstract class Drawing : SymbolScript, IChartObject
             return;
         }
 
-        context.DrawPolygon(this.Points.Select(p => new Point(p.X, p.Y)), stroke: Color.Gold);
+        context.DrawPolygon(this.Points.Select(p => new Point(p.X, p.Y)), fillColor: null, lineColor: Color.Gold);
 
         var text = "Downloading Additional Data";
         var font = new Font("Segoe UI", 13, FontStyle.Normal, FontWeight.Bold);
@@ -57,7 +57,7 @@ public abstract class Drawing : SymbolScript, IChartObject
         averagePosition.Y -= (measured.Height + padding.Y) / 2;
 
         // Drawn before the text so the text sits on top.
-        context.DrawRectangle(averagePosition - padding, measured.Width + padding.X * 2, measured.Height + padding.Y * 2, fill: Color.Black, stroke: Color.Gold);
+        context.DrawRectangle(averagePosition - padding, measured.Width + padding.X * 2, measured.Height + padding.Y * 2, fillColor: Color.Black, lineColor: Color.Gold);
         context.DrawText(averagePosition, text, Color.White, font);
     }
 }

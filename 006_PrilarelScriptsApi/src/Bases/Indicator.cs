@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using Prilarel.Core;
 using Prilarel.Core.Enums;
-using Prilarel.Core.Properties;
 using Prilarel.Scripts.Api.Attributes;
 using Prilarel.Scripts.Api.Enums;
 using Prilarel.Scripts.Api.Interfaces;
@@ -301,10 +300,10 @@ public abstract class Indicator : SymbolScript, IIndicator
             secondSource, 
             firstColor != null
                 ? Color.New(firstColor.Value, opacity) 
-                : null,
+                : (Color?)null,
             secondColor != null
                 ? Color.New(secondColor.Value, opacity) 
-                : null));
+                : (Color?)null));
     
     [GeneratorIgnore]
     public record BandShading(

@@ -194,14 +194,14 @@ public abstract class SymbolScript : Script
 
     protected void QueueDelayedAction(DateTime executionTimeUtc, Action action)
     {
-        if (executionTimeUtc > DateTime.UtcNow)
+        if (executionTimeUtc <= DateTime.UtcNow)
         {
             action();
         }
         else if (IsRealtime)
         {
             // We can print information from this method, but do not do any trading logic here, because you would not be able to predict when it'll happen.
-            _ = Task.Delay(DateTime.UtcNow - executionTimeUtc).ContinueWith(_ => action());
+            _ = Task.Delay(executionTimeUtc - DateTime.UtcNow).ContinueWith(_ => action());
         }
         else
         {
