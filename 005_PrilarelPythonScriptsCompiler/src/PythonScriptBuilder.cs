@@ -85,7 +85,7 @@ public sealed class PythonScriptBuilder : IDisposable
         }
         catch (PythonException e)
         {
-            return BuildResult.Failure($"Python error: {e.Type.Name}: {e.Message}");
+            return BuildResult.Failure($"Python error: {e.Type.Name}: {e.Message}{GetScriptLocation(e, path.FullName)}");
         }
         catch (Exception e)
         {
@@ -97,7 +97,7 @@ public sealed class PythonScriptBuilder : IDisposable
     /// Starts the engine from the shared library PYTHONNET_PYDLL names, when it is not running, and
     /// puts the tbapi package shipped beside the compiler on the interpreter's path.
     /// </summary>
-    private static void StartPython()
+    internal static void StartPython()
     {
         if (!PythonEngine.IsInitialized)
         {
@@ -179,6 +179,27 @@ public sealed class PythonScriptBuilder : IDisposable
         => _workDirectory is null
             ? workFilePath
             : Path.Combine(packagePath, Path.GetRelativePath(_workDirectory.FullName, workFilePath));
+
+    /// <summary>
+    /// The last line of a package script in the Python traceback, named by its path in the package.
+    /// </summary>
+    private string GetScriptLocation(PythonException exception, string packagePath)
+    {
+        var location = string.Empty;
+        using (Py.GIL())
+        {
+            for (dynamic? traceback = exception.Traceback; traceback is not null && !traceback.IsNone(); traceback = traceback.tb_next)
+            {
+                string fileName = traceback.tb_frame.f_code.co_filename.ToString();
+                if (_workDirectory is not null && fileName.StartsWith(_workDirectory.FullName))
+                {
+                    location = $" [File: {ToPackagePath(fileName, packagePath)}, line {traceback.tb_lineno}]";
+                }
+            }
+        }
+
+        return location;
+    }
 
     public void Dispose()
     {
