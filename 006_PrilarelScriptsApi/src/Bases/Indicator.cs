@@ -421,7 +421,11 @@ public abstract class Indicator : SymbolScript, IIndicator
             propertyInfo.SetValue(this, plotLevel);
         }
 
-        plotLevel.Name ??= plotAttribute?.Name ?? type.Name;
+        // A level's name starts empty rather than null.
+        if (string.IsNullOrEmpty(plotLevel.Name))
+        {
+            plotLevel.Name = plotAttribute?.Name ?? type.Name;
+        }
 
         if (propertyInfo.TryGetGetterDelegate(out Func<Indicator, PlotLevel>? getter))
         {

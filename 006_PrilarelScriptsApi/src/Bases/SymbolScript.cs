@@ -194,7 +194,8 @@ public abstract class SymbolScript : Script
 
     protected void QueueDelayedAction(DateTime executionTimeUtc, Action action)
     {
-        if (executionTimeUtc <= DateTime.UtcNow)
+        // Due by the clock in realtime, and by portfolio time when running over past bars.
+        if (executionTimeUtc <= (IsRealtime ? DateTime.UtcNow : PortfolioTimeUtc))
         {
             action();
         }

@@ -47,9 +47,11 @@ public class ScriptTests
     {
         var script = new Sma();
         var ran = new List<string>();
-        var future = DateTime.UtcNow.AddHours(1);
+        // Over past bars, due is measured by portfolio time, not the clock.
+        script.PortfolioTimeUtc = TestBars.Start;
+        var future = TestBars.Start.AddHours(1);
 
-        script.Queue(DateTime.UtcNow.AddMinutes(-1), () => ran.Add("past"));
+        script.Queue(TestBars.Start, () => ran.Add("past"));
         script.Queue(future, () => ran.Add("future"));
         Assert.Equal(["past"], ran);
 
