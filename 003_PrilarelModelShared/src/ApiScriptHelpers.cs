@@ -422,11 +422,6 @@ namespace Prilarel.Model.Shared
         }
     }
 
-    public interface IFileCache
-    {
-        Task<object> GetAsync();
-    }
-
     /// <summary>
     /// Keeps two dictionaries. Encrypted entries are stored as a single encrypted string in JSON,
     /// and exposed entries are stored in plain form. The keyless lookups require CompileAggregate

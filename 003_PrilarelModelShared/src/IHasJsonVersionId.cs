@@ -5,5 +5,5 @@ public interface IHasJsonVersionId
 {
     public static readonly long InitialVersionId = 1;
 
-    long JsonVersionId { get; }
+    long JsonVersionId { get; set; }
 }

@@ -30,5 +30,11 @@ namespace Prilarel.Model.Shared
         StopLossTicks,
         TakeProfitTicks,
         TrailingStopLossTicks,
+        BracketLimit,
+        BracketMarket,
+        BracketStop,
+        BracketStopLimit,
+        BracketTrailingStop,
+        BracketTrailingStopLimit,
     }  
 }

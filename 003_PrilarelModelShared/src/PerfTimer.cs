@@ -51,7 +51,7 @@ public class PerfTimer : IDisposable
 
         // When no timer for this key has been created within resetTimeout, the counters start
         // over. Otherwise the idle clock restarts.
-        if (_record.SinceUpdate.ElapsedTicks >= resetTimeout.Ticks)
+        if (_record.SinceUpdate.Elapsed >= resetTimeout)
             _record.Reset();
         else
             _record.SinceUpdate.Restart();
@@ -59,7 +59,7 @@ public class PerfTimer : IDisposable
 
     public void Dispose()
     {
-        _record.TotalTicks += _sw.ElapsedTicks;
+        _record.TotalTicks += _sw.Elapsed.Ticks;
         _record.Instances++;
 
         // A printEvery of zero throws DivideByZeroException. With 10, output appears on the 10th,
@@ -67,6 +67,6 @@ public class PerfTimer : IDisposable
         if (_record.Instances % _printEvery != 0) return;
         Debug.WriteLine(
             $"[{_displayKey.Trim('.')}] Last: {_sw.Elapsed.TotalSeconds:f3}s\tCount: {_record.Instances}\t" +
-            $"Total: {TimeSpan.FromTicks(_record.TotalTicks).TotalSeconds:f3}s\tSince Reset: {TimeSpan.FromTicks(_record.SinceReset.ElapsedTicks).TotalSeconds:f3}s\t{_context ?? ""}");
+            $"Total: {TimeSpan.FromTicks(_record.TotalTicks).TotalSeconds:f3}s\tSince Reset: {_record.SinceReset.Elapsed.TotalSeconds:f3}s\t{_context ?? ""}");
     }
 }

@@ -148,6 +148,7 @@ namespace Prilarel.Model.Shared
         Disconnected,
         Disconnecting,
         Error,
+        ConnectedAndInitialized,
     }
 
     public enum BrokerOrderType : int

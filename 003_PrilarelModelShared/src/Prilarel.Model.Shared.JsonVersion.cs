@@ -12,16 +12,33 @@ namespace Prilarel.Model.Shared
         {
             // Max throws on an empty migration list, so every type using this needs at least one
             // migration.
-            var maxJsonVersionId = TEntity.JsonMigrations.Max(migration => migration.VersionId);
+            var maxJsonVersionId = TEntity.Migrations.Max(migration => migration.VersionId);
 
-            var pendingMigrations = TEntity.JsonMigrations.Where(migration => entity.JsonVersionId < migration.VersionId && migration.VersionId <= maxJsonVersionId);
+            JsonMigrate(entity, maxJsonVersionId);
+        }
+
+        /// <summary>
+        /// Runs, in the order listed, each migration newer than the entity version and not past
+        /// maxJsonVersionId, keeps the entity each one returns and stamps its version.
+        /// </summary>
+        public static TEntity JsonMigrate<TEntity>(this TEntity entity, long maxJsonVersionId) where TEntity : IHasJsonVersionId, IHasJsonMigrations<TEntity>
+        {
+            var pendingMigrations = TEntity.Migrations.Where(migration => entity.JsonVersionId < migration.VersionId && migration.VersionId <= maxJsonVersionId);
 
             foreach (var migration in pendingMigrations)
             {
-                migration.MigrationLogic(entity);
+                entity = migration.MigrateUp(entity);
 
                 entity.JsonVersionId = migration.VersionId;
             }
+
+            return entity;
         }
+
+        /// <summary>
+        /// The version of the newest migration, or the initial version when there is none.
+        /// </summary>
+        public static long GetLatestVersionId<TEntity>() where TEntity : IHasJsonVersionId, IHasJsonMigrations<TEntity>
+            => TEntity.Migrations.Select(migration => migration.VersionId).Append(IHasJsonVersionId.InitialVersionId).Max();
     }
 }

@@ -361,9 +361,8 @@ namespace Prilarel.Model.Shared
 
         public static double DeserializeDouble(string value)
         {
-            // Uses the current culture, unlike the list version, so "1.5" can parse differently on
-            // a machine using a comma separator.
-            return Convert.ToDouble(value);
+            // Invariant, as SerializeDouble writes it.
+            return Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
         public static List<double> DeserializeDoubleList(string list, char delimiter)
@@ -551,8 +550,8 @@ namespace Prilarel.Model.Shared
 
         public static string SerializeDateTime(DateTime dateTime)
         {
-            // Uses the current culture, while the reader parses with the invariant culture.
-            return dateTime.ToString("yyyyMMddHHmmss");
+            // Invariant, as DeserializeDateTime reads it.
+            return dateTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         }
 
         public static string SerializeDouble(double value)

@@ -37,6 +37,8 @@ public static class RangeOperationExtensions
 				return inclusive ? -1 : -1;
 			case 0 when inclusive:
 				return 0;
+			case 0:
+				return -1;
 			default:
 			{
 				switch (maxComarisonResult)
@@ -45,6 +47,8 @@ public static class RangeOperationExtensions
 						return 1;
 					case 0 when inclusive:
 						return 0;
+					case 0:
+						return 1;
 					default:
 						return 0;
 				}
@@ -55,6 +59,8 @@ public static class RangeOperationExtensions
 	public static int CompareToRange<T>(this T value, ValueRange<T> range, bool inclusive)
 		where T : struct, IComparable<T> =>
 		range.Min.CompareTo(range.Max) == 1
-			? -value.CompareToRange(range.Max, range.Min, !inclusive)
+			// A wrapped range holds what its gap, Max to Min with the other inclusiveness, does not;
+			// a value in the gap counts as before the range, as Clamp snaps it to Min.
+			? (value.CompareToRange(range.Max, range.Min, !inclusive) == 0 ? -1 : 0)
 			: value.CompareToRange(range.Min, range.Max, inclusive);
 }

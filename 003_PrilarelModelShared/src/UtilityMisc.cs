@@ -75,7 +75,7 @@ public static class UtilityMisc
   /// <summary>
   /// Returns current time, in milliseconds since epoch (Jan 1 1970, 00:00:00)
   /// </summary>
-  public static long CurrentTimeMS() => DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+  public static long CurrentTimeMS() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
   
   /// <summary>
   /// Performs a SAFE file writing operation, by first writing out to a temporary location

@@ -36,7 +36,7 @@ public static class UtilitySerializer
 
     public static void WriteBool(StringBuilder stringBuilder, string key, bool value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeBoolean(value)}</{key}>");
 
-    public static void WriteBoolArray(StringBuilder stringBuilder, string key, bool[] value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeBooleanList([.. value])}</{key}>");
+    public static void WriteBoolArray(StringBuilder stringBuilder, string key, bool[] value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeBooleanList([.. value], ',')}</{key}>");
 
     public static void WriteByteArray(StringBuilder stringBuilder, string key, byte[] value, char delimiter = ',') => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeByteArray(value, delimiter)}</{key}>");
 
@@ -47,9 +47,9 @@ public static class UtilitySerializer
     public static void WriteDate(StringBuilder stringBuilder, string key, DateTime value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeDate(value)}</{key}>");
     public static void WriteDateTime(StringBuilder stringBuilder, string key, DateTime value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeDateTime(value)}</{key}>");
 
-    public static void WriteDouble(StringBuilder stringBuilder, string key, double value) => stringBuilder.AppendLine($"<{key}>{value}</{key}>");
+    public static void WriteDouble(StringBuilder stringBuilder, string key, double value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeDouble(value)}</{key}>");
 
-    public static void WriteDoubleArray(StringBuilder stringBuilder, string key, double[] value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeDoubleList([.. value])}</{key}>");
+    public static void WriteDoubleArray(StringBuilder stringBuilder, string key, double[] value) => stringBuilder.AppendLine($"<{key}>{UtilityXmlParser.SerializeDoubleList([.. value], ',')}</{key}>");
 
     public static void WriteInt(StringBuilder stringBuilder, string key, int value) => stringBuilder.AppendLine($"<{key}>{value}</{key}>");
 

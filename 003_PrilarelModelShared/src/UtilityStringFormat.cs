@@ -23,7 +23,7 @@ public static class UtilityStringFormat
       "INR" => "₨",
       "THB" => "฿",
       "CHF" => "₣",
-      "CYN" => "¥",
+      "CNY" => "¥",
       "AUD" => "A$",
       "CAD" => "C$",
       "NZD" => "NZ$",

@@ -42,7 +42,7 @@ public record ValueRange<T>(T Min, T Max) where T : struct, IComparable<T>
             return [this, otherRange];
 
         if (IsWrapped && otherRange.IsWrapped)
-            return [new ValueRange<T>(new[] { Min, otherRange.Min }.Max(), new[] { Max, otherRange.Max }.Min())];
+            return [new ValueRange<T>(new[] { Min, otherRange.Min }.Min(), new[] { Max, otherRange.Max }.Max())];
         if (!IsWrapped && !otherRange.IsWrapped)
             return [new ValueRange<T>(new[] { Min, otherRange.Min }.Min(), new[] { Max, otherRange.Max }.Max())];
         return [Contains(otherRange.Min, false) ? new(new[] { Min, otherRange.Max }.Max(), Max) : new(Min, new[] { Max, otherRange.Min }.Min())];
@@ -61,7 +61,7 @@ public record ValueRange<T>(T Min, T Max) where T : struct, IComparable<T>
             return [ValueRange<T>.Empty];
 
         if (!IsWrapped && !otherRange.IsWrapped)
-            return [new(new[] { Min, otherRange.Min }.Min(), new[] { Max, otherRange.Max }.Max())];
+            return [new(new[] { Min, otherRange.Min }.Max(), new[] { Max, otherRange.Max }.Min())];
 
         if (IsWrapped && otherRange.IsWrapped)
             return [new ValueRange<T>(new[] { Min, otherRange.Min }.Max(), new[] { Max, otherRange.Max }.Min())];
