@@ -99,7 +99,7 @@ public static class UtilityPythonAPI
         catch (Exception e)
         {
             // Failures are only logged. The metadata service then stays null, so
-            // UpdateAssembliesMetadata does nothing and TryGetAssembly returns false.
+            // UpdateAssembliesMetadata does nothing while no engine runs and TryGetAssembly returns false.
             UtilityLog.WriteMessage(LogLevel.Error, nameof(UtilityPythonAPI), e.Message, null, nameof(InitializePythonEngineWithCustomEnv));
         }
     }
@@ -237,7 +237,13 @@ public static class UtilityPythonAPI
     /// </summary>
     /// <param name="pythonScriptPackages">The scripts that should be published to python runtime.</param>
     public static void UpdateAssembliesMetadata(List<PythonScriptPackageMetadata> pythonScriptPackages)
-        => _metadataService?.UpdatePackages(pythonScriptPackages);
+    {
+        // An engine started elsewhere (PythonEngine.Initialize) has no service yet.
+        if (_metadataService is null && PythonEngine.IsInitialized)
+            _metadataService = new PythonScriptMetadataService();
+
+        _metadataService?.UpdatePackages(pythonScriptPackages);
+    }
 
     /// <summary>
     /// Assigned first so the out value is null when no service exists.

@@ -1,7 +1,8 @@
-// Stand-in for the trading platform: the console program that loads a user's script assembly,
-// reads bars from a CSV file and runs the scripts on them, as the platform would.
+// Stand-in for the trading platform: the console program that loads a user's script assembly (or
+// a Python script package zip), reads bars from a CSV file and runs the scripts on them, as the
+// platform would.
 //
-//   Prilarel.Host <scripts.dll> <bars.csv> [script type] [--strategy <strategy type>]
+//   Prilarel.Host <scripts.dll|package.zip> <bars.csv> [script type] [--strategy <strategy type>]
 //
 // --strategy names the strategy an optimization algorithm optimizes (default: the first in the assembly).
 using Prilarel.Host;
@@ -19,7 +20,7 @@ for (int i = 0; i < args.Length; i++)
 
 if (positional.Count is < 2 or > 3)
 {
-    Console.Error.WriteLine("usage: Prilarel.Host <scripts.dll> <bars.csv> [script type] [--strategy <strategy type>]");
+    Console.Error.WriteLine("usage: Prilarel.Host <scripts.dll|package.zip> <bars.csv> [script type] [--strategy <strategy type>]");
     return 2;
 }
 

@@ -1,8 +1,12 @@
-// Stand-in for the trading platform: its script loader. Turns the path the user gives into the
-// assembly that holds the scripts and finds the script types in it.
+// Stand-in for the trading platform: its script loader. Turns the path the user gives (a script
+// assembly, or a Python script package zip made by the compiler) into the assembly that holds the
+// scripts and finds the script types in it.
+using System.IO.Compression;
 using System.Reflection;
 using System.Runtime.Loader;
+using Prilarel.Model.Shared;
 using Prilarel.Scripts.Api.Bases;
+using Python.Runtime;
 
 namespace Prilarel.Host;
 
@@ -17,7 +21,75 @@ internal static class ScriptAssemblies
         if (!File.Exists(fullPath))
             throw new HostException($"script assembly '{path}' not found");
 
-        return LoadAssembly(fullPath);
+        return fullPath.EndsWith(".zip", StringComparison.OrdinalIgnoreCase)
+            ? LoadPackage(fullPath)
+            : LoadAssembly(fullPath);
+    }
+
+    /// <summary>
+    /// A package zip holds package.config.toml, the wrapper assembly and the Python sources at its
+    /// root. Python is started with the package and tbapi on its path, and the package is
+    /// registered, so scripts created in Python find their wrappers in its assembly.
+    /// </summary>
+    private static Assembly LoadPackage(string zipPath)
+    {
+        var folder = Directory.CreateTempSubdirectory("prilarel-package-").FullName;
+        AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+        {
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        };
+
+        try
+        {
+            ZipFile.ExtractToDirectory(zipPath, folder);
+        }
+        catch (InvalidDataException ex)
+        {
+            throw new HostException($"'{zipPath}' is not a zip: {ex.Message}");
+        }
+
+        var config = UtilityPythonScriptPackage.ConfigFromPackage(folder)
+            ?? throw new HostException($"'{zipPath}' has no valid {UtilityPythonScriptPackage.PackageConfigFileName}");
+
+        // The build names the assembly and the zip alike.
+        var assemblies = Directory.GetFiles(folder, "*.dll");
+        var assemblyPath = assemblies.Length == 1 ? assemblies[0] : Path.Combine(folder, Path.GetFileNameWithoutExtension(zipPath) + ".dll");
+        if (!File.Exists(assemblyPath))
+            throw new HostException($"'{zipPath}' holds no script assembly {Path.GetFileName(assemblyPath)}");
+
+        StartPython(folder);
+        var assembly = LoadAssembly(assemblyPath);
+        UtilityPythonAPI.UpdateAssembliesMetadata([new PythonScriptPackageMetadata(config, assemblyPath, assembly)]);
+        return assembly;
+    }
+
+    /// <summary>
+    /// Starts the engine from the library PYTHONNET_PYDLL names, puts the package and the tbapi
+    /// shipped beside the host first on the path, and enables creating scripts in Python.
+    /// </summary>
+    private static void StartPython(string packageFolder)
+    {
+        if (!PythonEngine.IsInitialized)
+        {
+            try
+            {
+                PythonEngine.Initialize();
+            }
+            catch (Exception ex)
+            {
+                throw new HostException($"Python could not be started; set PYTHONNET_PYDLL to the Python shared library (see README): {ex.Message}");
+            }
+
+            // The scripts take the GIL for each call.
+            PythonEngine.BeginAllowThreads();
+        }
+
+        using (Py.GIL())
+        {
+            using var scope = Py.CreateScope();
+            scope.Set("paths", new[] { packageFolder, Path.Combine(AppContext.BaseDirectory, "python") });
+            scope.Exec("import os, sys\nsys.path[:0] = list(paths)\nos.environ['INSTANTIATION_ENABLED'] = '1'");
+        }
     }
 
     private static Assembly LoadAssembly(string fullPath)

@@ -36,8 +36,10 @@ internal sealed class ScriptRunner(HostMarket market, Type? strategyType)
         if (Create(type) is not { } script)
             return;
 
-        if (script.Parameters.Count > 0)
-            Console.WriteLine($"  parameters: {string.Join(", ", script.Parameters.Values.Select(p => $"{p.Property.Name}={Text(p.Value)}"))}");
+        // Read now: a Python script's wrapper takes its defaults after the base constructor.
+        var parameters = script.GetOriginalParameters();
+        if (parameters.Count > 0)
+            Console.WriteLine($"  parameters: {string.Join(", ", parameters.Values.Select(p => $"{p.Property.Name}={Text(p.Value)}"))}");
 
         switch (script)
         {

@@ -2,7 +2,8 @@
 
 The compiler finds them by the class name `TbDescriptorBase` in their MRO and turns the JSON of
 `to_json()` into one property of the generated C# class, named by `_clr_name` and typed by
-`property_type` (a C# type name).
+`property_type` (a C# type name). On a script object a descriptor reads and writes that property
+of the script's wrapper, so a value the platform sets on the wrapper is the one the script reads.
 """
 
 import json
@@ -42,6 +43,13 @@ class TbDescriptorBase:
         self._clr_name = _clr_name(attr_name)
         if self.name is None:
             self.name = self._clr_name
+
+    def __get__(self, obj, owner=None):
+        # On a script object the value is the wrapper's property of that name.
+        return self if obj is None else getattr(obj._existing, self._clr_name)
+
+    def __set__(self, obj, value):
+        setattr(obj._existing, self._clr_name, value)
 
     def _json_fields(self):
         return {}
