@@ -46,21 +46,21 @@ namespace Prilarel.Model.Shared
 
         public static List<ApiScriptEnum> GetEnums(string type)
         {
-            // An unknown section gives a fresh empty list. A stored null list also comes back
+            // An unknown type gives a fresh empty list. A stored null list also comes back
             // empty, so callers never see null.
             return AllEnums.TryGetValue(type, out var returnsEnums) ? returnsEnums ?? [] : [];
         }
 
         /// <summary>
         /// Type and name are trimmed but the description is kept as given. Entries are grouped by
-        /// section, and duplicates are not filtered.
+        /// type, and duplicates are not filtered.
         /// </summary>
         public static void RegisterEnum(string section, string type, string name, string description)
         {
             var tmp = new ApiScriptEnum { Type = type.Trim(), Name = name.Trim(), Description = description };
 
-            if (!AllEnums.ContainsKey(section)) AllEnums[section] = [];
-            AllEnums[section].Add(tmp);
+            if (!AllEnums.ContainsKey(tmp.Type)) AllEnums[tmp.Type] = [];
+            AllEnums[tmp.Type].Add(tmp);
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Prilarel.Model.Shared
             Identifier = UtilityDeserializer.ReadString(serializedObject, "IDENTIFIER");
             ReturnType = UtilityDeserializer.ReadString(serializedObject, "RETURN_TYPE");
             ReturnDescription = UtilityDeserializer.ReadString(serializedObject, "RETURN_DESCRIPTION").Trim();
-            // Only types with the "C_" prefix look up enums. Every other type looks up the section
+            // Only types with the "C_" prefix look up enums. Every other type looks up the type
             // named by the empty string. The enums must already be registered when this runs,
             // because the list is captured now.
             ReturnEnums = ApiScriptDb.GetEnums(ReturnType.StartsWith("C_") ? ReturnType : "");

@@ -31,7 +31,7 @@ public class ScheduleDB : ICanValidate, ICanEncrypt
     {
         foreach (var jsonSchedule in Schedules.Values)
         {
-            jsonSchedule.SpecialSessions.Decrypt(key);
+            jsonSchedule.Decrypt(key);
         }
     }
 

@@ -45,7 +45,7 @@ public record ValueRange<T>(T Min, T Max) where T : struct, IComparable<T>
             return [new ValueRange<T>(new[] { Min, otherRange.Min }.Min(), new[] { Max, otherRange.Max }.Max())];
         if (!IsWrapped && !otherRange.IsWrapped)
             return [new ValueRange<T>(new[] { Min, otherRange.Min }.Min(), new[] { Max, otherRange.Max }.Max())];
-        return [Contains(otherRange.Min, false) ? new(new[] { Min, otherRange.Max }.Max(), Max) : new(Min, new[] { Max, otherRange.Min }.Min())];
+        return [otherRange.Min.CompareTo(Max) <= 0 ? new(Min, new[] { Max, otherRange.Max }.Max()) : new(new[] { Min, otherRange.Min }.Min(), Max)];
     }
 
     /// <summary>
@@ -57,7 +57,7 @@ public record ValueRange<T>(T Min, T Max) where T : struct, IComparable<T>
         if (!IsWrapped && otherRange.IsWrapped)
             return otherRange.Intersect(this);
 
-        if (!Contains(otherRange.Min, false) && !Contains(otherRange.Max, false))
+        if (!Contains(otherRange.Min, false) && !Contains(otherRange.Max, false) && !otherRange.Contains(Min, false) && !otherRange.Contains(Max, false) && this != otherRange)
             return [ValueRange<T>.Empty];
 
         if (!IsWrapped && !otherRange.IsWrapped)
@@ -69,7 +69,7 @@ public record ValueRange<T>(T Min, T Max) where T : struct, IComparable<T>
         if (Contains(otherRange.Min, false) && Contains(otherRange.Max, false)) // b   d  a   c 
             throw new NotImplementedException();
 
-        return [Contains(otherRange.Min, false) ? new(new[] { Max, otherRange.Min }.Min(), otherRange.Max) : new(otherRange.Min, new[] { Min, otherRange.Max }.Max())];
+        return [Contains(otherRange.Min, false) ? new(otherRange.Min, new[] { Max, otherRange.Max }.Min()) : new(new[] { Min, otherRange.Min }.Max(), otherRange.Max)];
     }
 
     /// <summary>

@@ -8,14 +8,14 @@ public class LabelTests : TempFolder
 	private const string Api = """
 		<ROOT>
 		  <SECTION ID="API_ENUM_COLORS">
-		    <TERM_TABLE TITLE="C_Color"><TERM_ITEM><TITLE> Red </TITLE><VALUE>The red colour</VALUE></TERM_ITEM></TERM_TABLE>
+		    <TERM_TABLE TITLE="C_Color"><TERM_ITEM><TITLE> Red </TITLE><VALUE>The red colour</VALUE></TERM_ITEM><TERM_ITEM><TITLE>Blue</TITLE><VALUE /></TERM_ITEM></TERM_TABLE>
 		  </SECTION>
 		  <SECTION ID="MATH">
 		    <LIBRARY><NAME>Math</NAME><FUNCTIONS><FUNCTION>
-		      <IDENTIFIER>Max</IDENTIFIER><RETURN_TYPE>double</RETURN_TYPE><SCRIPT_TYPE>alert, All</SCRIPT_TYPE>
+		      <IDENTIFIER>Max</IDENTIFIER><RETURN_TYPE>C_Color</RETURN_TYPE><SCRIPT_TYPE>alert, All</SCRIPT_TYPE>
 		      <DESCRIPTION>Larger
 		        of two</DESCRIPTION>
-		      <PARAMETERS><PARAMETER><IDENTIFIER>a</IDENTIFIER><TYPE>double</TYPE><DESCRIPTION>first</DESCRIPTION></PARAMETER></PARAMETERS>
+		      <PARAMETERS><PARAMETER><IDENTIFIER>a</IDENTIFIER><TYPE>C_Color</TYPE><DESCRIPTION>first</DESCRIPTION></PARAMETER></PARAMETERS>
 		    </FUNCTION></FUNCTIONS></LIBRARY>
 		  </SECTION>
 		  <GLOBAL_WORDS><WORD ID="BarTypeDay">Daily</WORD><WORD ID="OrderTypeBracketLimit">Bracket limit</WORD>
@@ -53,9 +53,9 @@ public class LabelTests : TempFolder
 		Assert.Equal(("Price chart", "Time", "USD"), (UtilityUxLabels.GetTip("Chart", "Price"), UtilityUxLabels.GetXAxis("Chart", "Price"), UtilityUxLabels.GetYAxis("Chart", "Price")));
 		Assert.Equal(("Daily", ""), (UtilityUxLabels.GetLabel("BarTypeDay"), UtilityUxLabels.GetTip("", "BarTypeDay")));
 
-		var red = Assert.Single(ApiScriptDb.GetEnums("API_ENUM_COLORS"));
-		Assert.Equal(("C_Color", "Red"), (red.Type, red.Name));
 		var max = Assert.Single(ApiScriptDb.AllLibraries["Math"].Functions);
+		Assert.Equal(["Red", "Blue"], max.ReturnEnums.Select(term => term.Name));
+		Assert.Equal(["Red", "Blue"], max.Parameters.Single().Enums.Select(term => term.Name));
 		Assert.Equal((true, ResourceType.Alert, "Larger of two ", "a"), (max.AllResourceTypes, Assert.Single(max.ResourceTypes), max.Description, max.Parameters.Single().Identifier));
 
 		Assert.Equal("Daily", BarType.Day.ConvertBarType());

@@ -32,6 +32,11 @@ public class ScheduleTests
 	[InlineData(2, 8, 5, 10, "5 - 8", "2 - 10")]
 	[InlineData(20, 2, 22, 4, "22 - 2", "20 - 4")]
 	[InlineData(2, 4, 6, 8, "0 - 0", "2 - 4|6 - 8")]
+	[InlineData(3, 5, 2, 8, "3 - 5", "3 - 5|2 - 8")]
+	[InlineData(3, 5, 3, 5, "3 - 5", "3 - 5")]
+	[InlineData(22, 2, 0, 5, "0 - 2", "22 - 5")]
+	[InlineData(22, 2, 20, 24, "22 - 24", "20 - 2")]
+	[InlineData(2, 8, 10, 5, "2 - 5", "10 - 8")]
 	public void IntersectAndUnion(int min1, int max1, int min2, int max2, string intersection, string union)
 	{
 		ValueRange<int> first = new(min1, max1), second = new(min2, max2);
@@ -83,7 +88,7 @@ public class ScheduleTests
 		var read = JsonConvert.DeserializeObject<ScheduleDB>(json, Settings)!;
 		var readSchedule = read.Schedules["NYSE"];
 		Assert.Throws<Exception>(() => readSchedule.GetSpecialSession(holiday));
-		readSchedule.Decrypt();
+		read.Decrypt();
 
 		Assert.DoesNotContain("\"ET\":1300", json);
 		Assert.Equal(new ValueRange<DateTime>(holiday.AddHours(9.5), holiday.AddHours(13)), readSchedule.GetSpecialSession(holiday));
