@@ -7,6 +7,7 @@
 // --strategy names the strategy an optimization algorithm optimizes (default: the first in the assembly).
 using Prilarel.Host;
 using Prilarel.Scripts.Api.Bases;
+using Python.Runtime;
 
 var positional = new List<string>();
 string? strategyName = null;
@@ -37,6 +38,12 @@ try
     Console.WriteLine($"{market.Rows.Count} bars of {market.Name}, {market.Rows[0].Time:yyyy-MM-dd HH:mm} to {market.Rows[^1].Time:yyyy-MM-dd HH:mm} UTC");
     foreach (var type in ScriptRunner.InKindOrder(types))
         runner.Run(type);
+
+    // Python's exit functions (debugpy's stoptrace) end the threads scripts started; the engine's
+    // own end at process exit skips them and tears down under those threads.
+    if (PythonEngine.IsInitialized)
+        using (Py.GIL())
+            PythonEngine.Exec("import atexit; atexit._run_exitfuncs()");
 
     return 0;
 }
