@@ -167,8 +167,8 @@ namespace Prilarel.Model.Shared
             Identifier = UtilityDeserializer.ReadString(serializedObject, "IDENTIFIER");
             ReturnType = UtilityDeserializer.ReadString(serializedObject, "RETURN_TYPE");
             ReturnDescription = UtilityDeserializer.ReadString(serializedObject, "RETURN_DESCRIPTION").Trim();
-            // Only types with the "C_" prefix look up enums. Every other type looks up the type
-            // named by the empty string. The enums must already be registered when this runs,
+            // Only types with the "C_" prefix look up enums. Every other type looks up the entries
+            // filed under the empty string. The enums must already be registered when this runs,
             // because the list is captured now.
             ReturnEnums = ApiScriptDb.GetEnums(ReturnType.StartsWith("C_") ? ReturnType : "");
 
