@@ -22,7 +22,7 @@ public class AsyncReleaser(Func<Task> disposeAction) : IAsyncDisposable
 		// Finalization is suppressed before the action runs, so it stays suppressed even if the
 		// action throws.
 		GC.SuppressFinalize(this);
-		// The action is awaited again on every call, so dispose once.
-		await _disposeAction!();
+		// The action is taken out first, so it runs once however often DisposeAsync is called.
+		await (Interlocked.Exchange(ref _disposeAction, null)?.Invoke() ?? Task.CompletedTask);
 	}
 }

@@ -31,8 +31,8 @@ public sealed class Capturer
 	#region Methods
 
 	/// <summary>
-	/// Each call adds one; IsCaptured stays true until every returned Releaser is disposed. Dispose
-	/// each exactly once, or the count drops twice.
+	/// Each call adds one; IsCaptured stays true until every returned Releaser is disposed. A Releaser
+	/// disposed again lowers the count no further.
 	/// </summary>
 	public Releaser Capture()
 	{

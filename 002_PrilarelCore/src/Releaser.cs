@@ -20,7 +20,7 @@ public class Releaser(Action disposeAction) : IDisposable
 	{
 		// Suppressed before the action runs, so it holds even if the action throws.
 		GC.SuppressFinalize(this);
-		// The action runs on every call, e.g. a Capturer count is lowered twice.
-		_disposeAction!();
+		// The action is taken out first, so it runs once however often Dispose is called.
+		Interlocked.Exchange(ref _disposeAction, null)?.Invoke();
 	}
 }

@@ -7,6 +7,8 @@ public static class MathExtensions
 		// A zero multiple returns value as is, since % 0 gives NaN.
 		if (multiple == 0) return value;
 		var ret = value % multiple;
+		// A negative value leaves a negative remainder; taken from the multiple below it instead.
+		if (ret < 0) ret += multiple;
 
 		value -= ret;
 		// A remainder of half or more rounds up, e.g. 7.5 to multiple 5 gives 10.
@@ -19,7 +21,8 @@ public static class MathExtensions
 	public static double FloorToNearestMultiple(this double value, double multiple)
 	{
 		if (multiple == 0) return value;
-		return value - value % multiple;
+		var ret = value % multiple;
+		return value - (ret < 0 ? ret + multiple : ret);
 	}
 
 	public static double CielToNearestMultiple(this double value, double multiple)
@@ -27,6 +30,6 @@ public static class MathExtensions
 		if (multiple == 0) return value;
 		if (value % multiple == 0) return value;
 
-		return value - value % multiple + multiple;
+		return value.FloorToNearestMultiple(multiple) + multiple;
 	}
 }

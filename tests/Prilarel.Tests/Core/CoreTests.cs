@@ -30,12 +30,15 @@ public class CoreTests
 		var first = capturer.Capture();
 		var second = capturer.Capture();
 		first.Dispose();
+		first.Dispose();
 		Assert.True(capturer.IsCaptured);
 		second.Dispose();
 		Assert.False(capturer.IsCaptured);
 
 		var released = 0;
-		await new AsyncReleaser(() => { released++; return Task.CompletedTask; }).DisposeAsync();
+		var asyncReleaser = new AsyncReleaser(() => { released++; return Task.CompletedTask; });
+		await asyncReleaser.DisposeAsync();
+		await asyncReleaser.DisposeAsync();
 		Assert.Equal(1, released);
 	}
 
@@ -96,6 +99,7 @@ public class CoreTests
 	[InlineData(7.4, 5, 5, 5, 10)]
 	[InlineData(10, 5, 10, 10, 10)]
 	[InlineData(3, 0, 3, 3, 3)]
+	[InlineData(-8, 5, -10, -10, -5)]
 	public void RoundsToMultiples(double value, double multiple, double nearest, double floor, double ceiling)
 	{
 		Assert.Equal(nearest, value.RoundToNearestMultiple(multiple), 9);
