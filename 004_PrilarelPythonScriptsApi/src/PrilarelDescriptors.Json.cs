@@ -114,7 +114,7 @@ namespace Prilarel.Python.Scripts.Api
     }
 
     [GeneratorIgnore]
-    public sealed class ScriptPlotDto : ScriptDescriptorDto, IHasJsonMigrations<ScriptDescriptorDto>
+    public sealed class ScriptPlotDto : ScriptDescriptorDto, IHasJsonMigrations<ScriptPlotDto>
     {
         public static JsonMigration<ScriptPlotDto>[] Migrations { get; }
             = Array.Empty<JsonMigration<ScriptPlotDto>>();
@@ -125,8 +125,7 @@ namespace Prilarel.Python.Scripts.Api
         public override ScriptDescriptorDto JsonMigrate(long maxJsonVersionId = long.MaxValue)
         {
             base.JsonMigrate(maxJsonVersionId);
-            // Applies the ScriptDescriptorDto migrations, not its own Migrations array.
-            return this.JsonMigrate<ScriptDescriptorDto>(maxJsonVersionId);
+            return this.JsonMigrate<ScriptPlotDto>(maxJsonVersionId);
         }
     }
 

@@ -46,7 +46,8 @@ public class PythonInteropService
         }
 
         // Matches on the simple type name only; the first type found with that name wins.
-        var type = assembly.GetTypes().FirstOrDefault(x => x.Name.Equals(className));
+        var type = assembly.GetTypes().FirstOrDefault(x => x.Name.Equals(className))
+            ?? throw new Exception($"Python script class not found: {className}");
         // The Python script is passed as the sole constructor argument.
         var result = Activator.CreateInstance(type, script);
         return result;

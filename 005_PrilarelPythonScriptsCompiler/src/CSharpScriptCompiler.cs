@@ -172,10 +172,9 @@ public sealed class CSharpScriptCompiler
             string relativePath = Path.GetRelativePath(sourceDir, file);
 
             string destinationFilePath = Path.Combine(targetDir, relativePath);
-            // Prefix match on the relative path, so any top-level entry starting with bin or obj
-            // is excluded, e.g. "binary.txt".
-            if (!relativePath.StartsWith("bin")
-                && !relativePath.StartsWith("obj"))
+            // Only what lies in the top-level bin and obj folders is excluded, not e.g. "binary.txt".
+            if (!relativePath.StartsWith("bin" + Path.DirectorySeparatorChar)
+                && !relativePath.StartsWith("obj" + Path.DirectorySeparatorChar))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath)!);
                 File.Copy(file, destinationFilePath, overwrite: true);
