@@ -312,9 +312,9 @@ namespace Prilarel.Model.Shared
     /// </summary>
     public class FileCache<TFileContent>(string filePath, int expirationDays) : IFileCache where TFileContent : class
     {
-        private readonly ManualResetEvent _refreshInstanceMre = new(true);
+        private TaskCompletionSource _refreshInstanceTcs = new();
         private bool _isSyncing;
-        private readonly Lock _lock = new();
+        private readonly SemaphoreSlim _lock = new(1, 1);
         private TFileContent? _instance;
         private DateTime? _fileDate;
 
@@ -340,20 +340,22 @@ namespace Prilarel.Model.Shared
         private async Task Sync(bool forceRefresh = false)
         {
             var folder = Path.GetDirectoryName(filePath);
-            if (!Directory.Exists(folder)) Directory.CreateDirectory(folder!);
+            // A bare file name has no folder part and lives in the working folder.
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder)) Directory.CreateDirectory(folder);
 
             // The 0.01-day margin, about 14 minutes, lets a file expire slightly early. For
             // example, with 7 days, a file made 6.99 days ago already counts as stale.
             var cutoffDate = DateTime.Now.AddDays(-(expirationDays - 0.01));
 
-            lock (_lock)
+            using (await _lock.LockAsync())
             {
-                // A concurrent caller waits for the running sync while still holding _lock.
-                // Without a forced refresh it returns the value that sync produced.
+                // A concurrent caller awaits the running sync while still holding _lock, leaving
+                // the thread free for that sync. Without a forced refresh it returns the value that
+                // sync produced, or runs its own sync if that one produced none.
                 if (_isSyncing)
                 {
-                    _refreshInstanceMre.WaitOne();
-                    if (!forceRefresh) return;
+                    await _refreshInstanceTcs.Task;
+                    if (!forceRefresh && _instance != null) return;
                 }
 
                 if (forceRefresh)
@@ -367,7 +369,7 @@ namespace Prilarel.Model.Shared
                 // file on disk.
                 if (_instance != null && _fileDate > cutoffDate) return;
 
-                _refreshInstanceMre.Reset();
+                _refreshInstanceTcs = new(TaskCreationOptions.RunContinuationsAsynchronously);
                 _isSyncing = true;
             }
 
@@ -376,7 +378,7 @@ namespace Prilarel.Model.Shared
             using var releaser = new Releaser(() =>
             {
                 _isSyncing = false;
-                _refreshInstanceMre.Set();
+                _refreshInstanceTcs.TrySetResult();
             });
 
             // The file on disk is only used when nothing is in memory. An expired in-memory value

@@ -44,7 +44,9 @@ public class AsyncOperationQueue<TParam, TKey, TResult> : IAsyncOperationQueue
 		try
 		{
 			taskCompletionSource!.ResetTimeout(_defaultTimeout);
-			await _operation(param, taskCompletionSource);
+			// One that ended while it waited for the semaphore (cleared, or given its result) is not started.
+			if (!taskCompletionSource.Task.IsCompleted)
+				await _operation(param, taskCompletionSource);
 		}
 		catch (Exception e)
 		{

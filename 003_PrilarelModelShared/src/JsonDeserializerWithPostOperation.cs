@@ -20,7 +20,10 @@ public abstract class JsonDeserializerWithPostOperation<TObject> : JsonConverter
 
     public override TObject? ReadJson(JsonReader reader, Type objectType, TObject? existingValue, bool hasExistingValue, JsonSerializer serializer)
     {
-        // The current token must be a JSON object; arrays or null throw here.
+        // A JSON null reads as null; otherwise the current token must be a JSON object, and arrays
+        // throw here.
+        if (reader.TokenType == JsonToken.Null)
+            return default;
         var jsonObject = JObject.Load(reader);
         // ToObject does not use the serializer passed in, so its settings and converters do not
         // apply here.

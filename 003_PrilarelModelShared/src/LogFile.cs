@@ -76,6 +76,17 @@ namespace Prilarel.Model.Shared
                     logMessage.Message + FIELD_DELIMITER + logMessage.Source).GetHashCode();
         }
 
+        /// <summary>
+        /// A duplicate has the hash and the hashed fields of a cached message; distinct messages can
+        /// share a hash.
+        /// </summary>
+        private static bool IsDuplicate(ConcurrentDictionary<int, LogMessage> messageCache, LogMessage logMessage)
+        {
+            return messageCache.TryGetValue(logMessage.HashCode, out var cached) && cached.UtcDateTime == logMessage.UtcDateTime &&
+                   cached.Symbol == logMessage.Symbol && cached.Title == logMessage.Title &&
+                   cached.Message == logMessage.Message && cached.Source == logMessage.Source;
+        }
+
         public static void OpenLogs(string logFolderPath)
         {
             foreach (LogFileType type in Enum.GetValues(typeof(LogFileType)))
@@ -249,14 +260,14 @@ namespace Prilarel.Model.Shared
 				// Show the message in a dialog box.
 				if (showDialogBox)
 				{
-					ViewDelegates.ShowNonModalMessageBox(message, title);
+					ViewDelegates.ShowNonModalMessageBox?.Invoke(message, title);
 				}
 
 				lock (_lock)
 				{
 					logMessage.HashCode = GetHashCode(logMessage);
 					// Duplicates are dropped silently and are not written to the file.
-					if (_messageCache.ContainsKey(logMessage.HashCode))
+					if (IsDuplicate(_messageCache, logMessage))
 						return; // Log message already contains this message.
 					InitMessages(resourceId);
 					_messages.Add(logMessage);
@@ -270,7 +281,9 @@ namespace Prilarel.Model.Shared
 			catch
 			{
                 // Generic catch to handle null references caused by
-                // inconsistent _logStreamWriter init-null-open-null access pattern
+                // inconsistent _logStreamWriter init-null-open-null access pattern.
+                // The dropped writer is closed; a failure to flush it is ignored as well.
+                try { _logStreamWriter?.Dispose(); } catch { }
                 _logStreamWriter = null;
 			}
 		}
@@ -290,9 +303,12 @@ namespace Prilarel.Model.Shared
                 {
                     var line = reader.ReadLine() ?? throw new Exception("End of file exception");
                     var data = line.Split([FIELD_DELIMITER], StringSplitOptions.None);
+                    // A title or message with line breaks spans several lines, joined back here.
+                    while (data.Length < 8 && !reader.EndOfStream)
+                        data = (line += Environment.NewLine + reader.ReadLine()).Split([FIELD_DELIMITER], StringSplitOptions.None);
 
-                    // Stops at the first line without exactly 8 fields and keeps the messages read
-                    // so far. Lines written by WriteLogMessage have 8 fields.
+                    // Stops at the first entry without exactly 8 fields and keeps the messages read
+                    // so far. Entries written by WriteLogMessage have 8 fields.
                     if (data.Length != 8) // New log messages includes the source.
                     {
                         break;
@@ -310,7 +326,7 @@ namespace Prilarel.Model.Shared
                     };
 
                     logMessage.HashCode = GetHashCode(logMessage);
-                    if (messageCache.ContainsKey(logMessage.HashCode))
+                    if (IsDuplicate(messageCache, logMessage))
                         continue;   //Message has already been added, duplicates happen.
 
                     InitMessages(logMessage.ResourceId);

@@ -757,9 +757,10 @@ namespace Prilarel.Model.Shared.Caching
         }
     }
 
-    public class ConcurrentDictionaryCache<TKey, TValue> : ConcurrentCache<Dictionary<TKey, TValue>, TKey, TValue>
+    public class ConcurrentDictionaryCache<TKey, TValue> : ConcurrentCache<ConcurrentDictionary<TKey, TValue>, TKey, TValue>
     {
-        public ConcurrentDictionaryCache() : base(new Dictionary<TKey, TValue>()) { }
+        // A concurrent dictionary, as GetOrAdd reads it without the lock while another thread adds.
+        public ConcurrentDictionaryCache() : base(new ConcurrentDictionary<TKey, TValue>()) { }
 
         protected override bool TryGet(TKey key, out TValue value)
         {
@@ -791,7 +792,7 @@ namespace Prilarel.Model.Shared.Caching
         protected override bool TryGet(int key, out TValue value)
         {
             // Keys outside 0 to capacity are reported as missing rather than throwing.
-            var hasKey = key >= 0 && key < _capacity && _hasValue[key];
+            var hasKey = key >= 0 && key < _capacity && Volatile.Read(ref _hasValue[key]);
             value = hasKey ? _cache[key] : default;
             return hasKey;
         }
@@ -803,9 +804,10 @@ namespace Prilarel.Model.Shared.Caching
 
         protected override void Set(int key, TValue value)
         {
-            // The flag tells a stored default value apart from an empty slot.
-            _hasValue[key] = true;
+            // The flag tells a stored default value apart from an empty slot. It is set after the
+            // value, so a lock-free reader that sees it also sees the value.
             _cache[key] = value;
+            Volatile.Write(ref _hasValue[key], true);
         }
 
         protected override void ClearImpl()

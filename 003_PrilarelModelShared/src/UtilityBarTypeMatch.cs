@@ -184,8 +184,8 @@ namespace Prilarel.Model.Shared
         }
 
         /// <summary>
-        /// Picks the chart style a bar type opens with; brick-like types use Box, and Kagi uses
-        /// Line.
+        /// Picks the chart style a bar type opens with; brick-like types use Box, and Kagi and
+        /// point-and-figure bars their own styles.
         /// </summary>
         public static ChartType DefaultChartType(this BarType barType)
         {
@@ -195,13 +195,13 @@ namespace Prilarel.Model.Shared
                 BarType.Custom => ChartType.Candlestick,
                 BarType.Day => ChartType.Candlestick,
                 BarType.HeikinAshi => ChartType.Candlestick,
-                BarType.Kagi => ChartType.Line,
+                BarType.Kagi => ChartType.Kagi,
                 BarType.LineBreak => ChartType.Box,
                 BarType.Minute => ChartType.Candlestick,
                 BarType.Momentum => ChartType.Box,
                 BarType.Month => ChartType.Candlestick,
-                BarType.PointAndFigureClose => ChartType.Box,
-                BarType.PointAndFigureHighLow => ChartType.Box,
+                BarType.PointAndFigureClose => ChartType.PointAndFigure,
+                BarType.PointAndFigureHighLow => ChartType.PointAndFigure,
                 BarType.Range => ChartType.Candlestick,
                 BarType.Renko => ChartType.Box,
                 BarType.Second => ChartType.Candlestick,

@@ -42,6 +42,7 @@ public static class UtilityBrowser
         }
         catch
         {
+            UtilityLog.WriteMessage(LogLevel.Error, "UtilityBrowser", "Failed opening " + url, null, nameof(OpenURL));
         }
     }
 

@@ -82,7 +82,9 @@ public static class UtilityMisc
   /// </summary>
   public static void DoSafeFileWriteOperation(string path, Action<string> operation)
   {
-    Directory.CreateDirectory(Path.GetDirectoryName(path));
+    // A bare file name has no folder part and is written to the working folder.
+    var folder = Path.GetDirectoryName(path);
+    if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
     
     // GetTempFileName creates an empty file, so the operation must overwrite that path rather than
     // create it.

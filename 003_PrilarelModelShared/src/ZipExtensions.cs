@@ -61,7 +61,11 @@ public static class ZipExtensions
 	/// </summary>
 	public static void ExtractToDirectory(this ZipArchiveEntry zipArchiveEntry, string directoryPath, bool overwrite = true)
 	{
-		var destinationFilePath = Path.Combine(directoryPath, zipArchiveEntry.FullName);
+		var folderPath = Path.GetFullPath(directoryPath);
+		var destinationFilePath = Path.GetFullPath(Path.Combine(folderPath, zipArchiveEntry.FullName));
+		// An entry whose name leads out of the folder (".." segments, a rooted path) is refused.
+		if (!destinationFilePath.StartsWith(Path.EndsInDirectorySeparator(folderPath) ? folderPath : folderPath + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+			throw new IOException($"Zip entry \"{zipArchiveEntry.FullName}\" lies outside \"{directoryPath}\".");
 		zipArchiveEntry.ExtractToNestedFile(destinationFilePath, overwrite);
 	}
 	
@@ -70,8 +74,9 @@ public static class ZipExtensions
 	/// </summary>
 	public static void ExtractToNestedFile(this ZipArchiveEntry zipArchiveEntry, string destinationFileName, bool overwrite = true)
 	{
-		var directoryPath = Path.GetDirectoryName(destinationFileName)!;
-		Directory.CreateDirectory(directoryPath);
+		// A bare file name has no folder part and is extracted to the working folder.
+		var directoryPath = Path.GetDirectoryName(destinationFileName);
+		if (!string.IsNullOrEmpty(directoryPath)) Directory.CreateDirectory(directoryPath);
 		if (overwrite || !File.Exists(destinationFileName))
 		{
 			zipArchiveEntry.ExtractToFile(destinationFileName, overwrite);

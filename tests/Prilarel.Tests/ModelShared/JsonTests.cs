@@ -81,6 +81,21 @@ public class JsonTests : TempFolder
 		Assert.Null(await UtilityPythonScriptPackage.ConfigFromPackageAsync(Folder));
 	}
 
+	private sealed class CountingConverter : JsonDeserializerWithPostOperation<Item>
+	{
+		public int Calls { get; private set; }
+		public override void OnAfterSerialization(Item instance) => Calls++;
+	}
+
+	[Fact]
+	public void PostOperationConverter_RunsOncePerObject_AndReadsNullAsNull()
+	{
+		var converter = new CountingConverter();
+
+		Assert.Equal([new Item(1), null, new Item(2)], Newtonsoft.Json.JsonConvert.DeserializeObject<Item?[]>("[{\"A\":1},null,{\"A\":2}]", converter)!);
+		Assert.Equal(2, converter.Calls);
+	}
+
 	[Theory]
 	[InlineData("{\"A\":1} {\"A\":2}\n{\"A\":3}", 4, new[] { 1, 2, 3 })]
 	[InlineData("{\"A\":1}{\"A\":2", 4096, new[] { 1 })]

@@ -46,7 +46,8 @@ public class LoggingTests : TempFolder
 		var log = new LogFile(Folder, "Alert.log");
 		log.WriteMessage(7, "AAPL", LogMessageType.Good, "filled", "Order", "Broker", time);
 		log.WriteMessage(7, "AAPL", LogMessageType.Good, "filled", "Order", "Broker", time);
-		log.WriteMessage(7, "MSFT", LogMessageType.Bad, "rejected", utcDateTime: time);
+		// A line break in the text must not end the entries read back.
+		log.WriteMessage(7, "MSFT", LogMessageType.Bad, $"rejected{Environment.NewLine}by the broker", utcDateTime: time);
 		log.WriteMessage(8, "AAPL", LogMessageType.Neutral, "other", utcDateTime: time);
 
 		Assert.Equal(3, log.GetMessageCount());
@@ -55,7 +56,7 @@ public class LoggingTests : TempFolder
 
 		var reopened = new LogFile(Folder, "Alert.log");
 		var message = reopened.ReadMessages(7).Single();
-		Assert.Equal(("rejected", LogMessageType.Bad, time, "MSFT"), (message.Message, message.MessageType, message.UtcDateTime, message.Symbol));
+		Assert.Equal(($"rejected{Environment.NewLine}by the broker", LogMessageType.Bad, time, "MSFT"), (message.Message, message.MessageType, message.UtcDateTime, message.Symbol));
 		Assert.Equal(1, reopened.GetMessageCount(8));
 		Assert.Empty(reopened.ReadMessages(9));
 		reopened.Close();

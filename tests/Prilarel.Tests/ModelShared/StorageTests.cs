@@ -45,6 +45,48 @@ public class StorageTests : TempFolder
 		Assert.IsType<InvalidOperationException>(exception.InnerException);
 	}
 
+	[Fact]
+	public async Task FileCache_ASecondCallerOnTheOnlyThread_GetsItsOwnValueWhenTheFirstFails()
+	{
+		// A bare file name: the cache file lands in the working folder.
+		var file = $"{Guid.NewGuid()}.json";
+		var gate = new TaskCompletionSource();
+		var calls = 0;
+		var cache = new FileCache<Box>(file, 1) { ValueFactory = async _ => { await gate.Task; return ++calls == 1 ? throw new InvalidOperationException("down") : new Box(calls); } };
+		using var context = new OneThreadContext();
+		var started = new TaskCompletionSource<Task<Box>[]>();
+		try
+		{
+			// The second call comes while the first awaits its factory on the same thread.
+			context.Post(_ => started.SetResult([cache.GetAsync(), cache.GetAsync()]), null);
+			var calling = await started.Task.WaitAsync(TimeSpan.FromSeconds(5));
+			gate.SetResult();
+
+			await Assert.ThrowsAsync<Exception>(() => calling[0]);
+			Assert.Equal(new Box(2), await calling[1].WaitAsync(TimeSpan.FromSeconds(5)));
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+
+	private sealed class OneThreadContext : SynchronizationContext, IDisposable
+	{
+		private readonly System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback, object?)> _queue = [];
+
+		public OneThreadContext() => new Thread(() =>
+		{
+			SetSynchronizationContext(this);
+			foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+				callback(state);
+		}) { IsBackground = true }.Start();
+
+		public override void Post(SendOrPostCallback d, object? state) => _queue.Add((d, state));
+
+		public void Dispose() => _queue.CompleteAdding();
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]

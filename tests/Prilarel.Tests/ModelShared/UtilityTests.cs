@@ -40,6 +40,7 @@ public class UtilityTests : TempFolder
 		Assert.Equal(RawDataRequestType.Tick, BarSourceType.Level2.GetRequestType());
 		Assert.Equal((0, 1), (BarType.Minute.DefaultBarSize(BarSourceType.Day), BarType.Minute.DefaultBarSize(BarSourceType.Minute)));
 		Assert.Equal((true, false, true), (BarType.Kagi.IsBarTypeChartTypeMatch(ChartType.Kagi), BarType.Volume.IsBarTypeChartTypeMatch(ChartType.VolumeHistogram), BarType.Custom.IsBarTypeChartTypeMatch(ChartType.PointAndFigure)));
+		Assert.All([BarType.Kagi, BarType.PointAndFigureClose, BarType.PointAndFigureHighLow], barType => Assert.True(barType.IsBarTypeChartTypeMatch(barType.DefaultChartType())));
 	}
 
 	[Theory]
@@ -85,6 +86,13 @@ public class UtilityTests : TempFolder
 		Assert.Equal(["r1", "r1"], await Task.WhenAll(queue.Await(1), queue.Await(11)));
 		Assert.Equal(1, runs);
 		await Assert.ThrowsAsync<InvalidOperationException>(() => queue.Await(3));
+
+		// Two take both slots; the third, cleared while it waits for one, never starts.
+		Task<string>[] waiting = [queue.Await(7), queue.Await(8), queue.Await(9)];
+		queue.ClearQueue();
+		foreach (var task in waiting)
+			await Assert.ThrowsAnyAsync<OperationCanceledException>(() => task);
+		Assert.Equal(4, runs);
 
 		var external = queue.Await(6);
 		queue.SetResult(6, "set");
