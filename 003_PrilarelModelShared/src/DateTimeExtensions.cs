@@ -12,7 +12,7 @@ public static class DateTimeExtensions
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static DateTime AddMicroseconds(this DateTime self, int microseconds)
 	{
-		return self.AddTicks(microseconds * 10);
+		return self.AddTicks(microseconds * 10L);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -113,7 +113,7 @@ public record JsonSession
             ? EndDayOfWeek - StartDayOfWeek
             : (6 - (int)StartDayOfWeek + 1) + (int)EndDayOfWeek;
 
-    public bool IsOpen => StartTimeOfDay.Hour != EndTimeOfDay.Hour || StartDayOfWeek != EndDayOfWeek;
+    public bool IsOpen => StartTimeOfDay != EndTimeOfDay || StartDayOfWeek != EndDayOfWeek;
 
     /// <summary>
     /// This packs the day and time into one sortable number, DHHMM. Monday 09:30 gives 10930 and

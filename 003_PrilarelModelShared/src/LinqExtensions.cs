@@ -76,14 +76,12 @@ public static class LinqExtensions
 	public static double WeightedSum<T>(this IEnumerable<T> items, Func<T, double> selector, Func<T, double> weightSelector)
 	{
 		double num = 0.0;
-		double num2 = 0.0;
 		foreach (T item in items)
 		{
 			double num3 = weightSelector(item);
-			num2 = Math.Max(num3, num2);
 			num += selector(item) * num3;
 		}
-		return num / num2;
+		return num;
 	}
 
 	public static double WeightedAverage<T>(this IEnumerable<T> items, Func<T, double> selector, Func<T, double> weightSelector)

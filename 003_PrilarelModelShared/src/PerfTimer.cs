@@ -59,8 +59,11 @@ public class PerfTimer : IDisposable
 
     public void Dispose()
     {
-        _record.TotalTicks += _sw.Elapsed.Ticks;
-        _record.Instances++;
+        lock (_record)
+        {
+            _record.TotalTicks += _sw.Elapsed.Ticks;
+            _record.Instances++;
+        }
 
         // A printEvery of zero throws DivideByZeroException. With 10, output appears on the 10th,
         // 20th and later disposals.

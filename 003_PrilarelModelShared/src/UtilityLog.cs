@@ -145,14 +145,16 @@ public static class UtilityLog
 
     var args = new CapturedExceptionEventArgs(exception, message);
 
-    // With no subscriber the args wait in the queue until the first handler is added.
-    if (_onCapturedException != null)
-      _onCapturedException(args);
-    else
+    // With no subscriber the args wait in the queue until the first handler is added. The check
+    // and the enqueue share the lock the add accessor replays under, so no args are left behind.
+    CapturedExceptionEventHandler handler;
+    lock (_capturedExceptionsQueue)
     {
-      lock (_capturedExceptionsQueue)
+      handler = _onCapturedException;
+      if (handler == null)
         _capturedExceptionsQueue.Add(args);
     }
+    handler?.Invoke(args);
 
     // A separate switch is needed because the exception overloads take (Exception, string), while
     // GetMethod returns Action<string>.

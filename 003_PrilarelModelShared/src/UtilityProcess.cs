@@ -50,7 +50,7 @@ public static class UtilityProcess
     return titles;
   }
 
-  private static void AddWindowAndChildrenTitles(IntPtr hWnd, List<string> titles)
+  private static void AddWindowAndChildrenTitles(IntPtr hWnd, List<string> titles, bool withChildren = true)
   {
     var length = GetWindowTextLength(hWnd);
 
@@ -69,9 +69,13 @@ public static class UtilityProcess
         titles.Add(title);
     }
 
+    // EnumChildWindows visits every descendant, not only the direct children, so each one adds
+    // just its own title.
+    if (!withChildren) return;
+
     EnumChildWindows(hWnd, (childHwnd, _) =>
     {
-      AddWindowAndChildrenTitles(childHwnd, titles);
+      AddWindowAndChildrenTitles(childHwnd, titles, false);
       return true;
     }, IntPtr.Zero);
   }

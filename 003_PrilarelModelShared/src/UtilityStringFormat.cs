@@ -174,6 +174,7 @@ public static class UtilityStringFormat
       0 => $"{value:#,###,###,##0}%",
       1 => $"{value:#,###,###,##0.0####}%",
       2 => $"{value:#,###,###,##0.00###}%",
+      > 2 => $"{value.ToString("#,###,###,##0." + new string('0', decimals))}%",
       _ => $"{value:#,###,###,##0}%",
     };
   }
