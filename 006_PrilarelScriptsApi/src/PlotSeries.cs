@@ -192,7 +192,20 @@ namespace Prilarel.Scripts.Api
         /// Makes a deep clone of <see cref="PlotSeries"/>.
         /// </summary>
         /// <returns>A deep clone of the <see cref="PlotSeries"/>.</returns>
-        public PlotSeries Clone() => new(Name, Stroke, PlotStyle);
+        public PlotSeries Clone()
+        {
+            var clone = new PlotSeries(Name, Stroke with { }, PlotStyle)
+            {
+                PriceMarker = new PriceMarker(PriceMarker.Formatter),
+                IsEditorBrowsable = IsEditorBrowsable,
+                IsColorEditorBrowsable = IsColorEditorBrowsable,
+                FurthestUpdateIndex = FurthestUpdateIndex
+            };
+            clone._values.AddRange(_values);
+            foreach (var (index, color) in Colors.Index()) clone.Colors[index] = color;
+            foreach (var (index, isLineBreak) in IsLineBreak.Index()) clone.IsLineBreak[index] = isLineBreak;
+            return clone;
+        }
 
         /// <inheritdoc/>
         public override double this[int index]

@@ -240,8 +240,10 @@ public abstract class Indicator : SymbolScript, IIndicator
             Debugger.Break();
             throw;
         }
-
-        IsCalculating = false;
+        finally
+        {
+            IsCalculating = false;
+        }
     }
     
     /// <summary>

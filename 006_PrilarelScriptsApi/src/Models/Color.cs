@@ -106,7 +106,7 @@ public readonly struct Color: IEquatable<Color>
     /// <summary>
     /// Represents a deep purple color.
     /// </summary>
-    public static readonly Color DeepPurple   = (Color)"#f23645";
+    public static readonly Color DeepPurple   = (Color)"#673ab7";
 
     /// <summary>
     /// Represents the color purple.

@@ -77,6 +77,6 @@ public sealed class PlotLevel : IPlot
 
     public PlotLevel Clone()
     {
-        return new(Name, Value, Stroke);
+        return new(Name, Value, Stroke with { });
     }
 }

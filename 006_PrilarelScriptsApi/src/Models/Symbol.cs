@@ -79,4 +79,6 @@ public class Symbol : ISymbol
 			&& Description == symbol.Description
 			&& CurrencyCode == symbol.CurrencyCode;
 	}
+
+	public override int GetHashCode() => HashCode.Combine(Code, Exchange, Type, Description, CurrencyCode);
 }

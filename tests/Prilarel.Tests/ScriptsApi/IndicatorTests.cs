@@ -37,6 +37,22 @@ public class IndicatorTests
     }
 
     [Fact]
+    public void A_failed_calculation_does_not_stop_later_ones()
+    {
+        var bars = TestBars.Series(1, 3);
+        var sma = new Sma();
+        sma.Initialize(null, bars);
+
+        sma.Input = null;
+        sma.CalculateSafe();
+        Assert.IsType<NullReferenceException>(sma.Exception);
+
+        sma.Input = bars.Close;
+        sma.CalculateSafe();
+        Assert.Equal([1.0, 2.0], sma.Value);
+    }
+
+    [Fact]
     public void A_child_read_by_its_parent_is_calculated_on_demand()
     {
         var bars = TestBars.Series(2, 4, 6);

@@ -34,6 +34,18 @@ public class ModelTests
         Assert.Throws<InvalidOperationException>(() => (Color)new byte[] { 1, 2 });
     }
 
+    [Fact]
+    public void Predefined_colors_are_distinct()
+    {
+        var colors = typeof(Color).GetFields().Where(f => f.IsStatic).Select(f => (Color)f.GetValue(null)).ToList();
+
+        Assert.Equal(colors.Count, colors.Distinct().Count());
+    }
+
+    [Fact]
+    public void Equal_symbols_are_one_key()
+        => Assert.Single(new HashSet<Symbol> { NewSymbol(1), NewSymbol(1) });
+
     [Theory]
     [InlineData(101.13, 101.25)]
     [InlineData(101.12, 101.0)]

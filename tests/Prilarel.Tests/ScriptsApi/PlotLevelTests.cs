@@ -14,6 +14,17 @@ public class PlotLevelTests
         Assert.Equal(["Overbought", "PlotLevel"], indicator.Levels.Select(level => level.Name).Order());
     }
 
+    [Fact]
+    public void A_cloned_level_is_restyled_on_its_own()
+    {
+        var level = new PlotLevel("L", 70, Color.Red);
+
+        var clone = level.Clone();
+        clone.Color = Color.Blue;
+
+        Assert.Equal(("L", 70.0, Color.Red, Color.Blue), (clone.Name, clone.Value, level.Color, clone.Color));
+    }
+
     private class Levels : Indicator
     {
         [Plot("Overbought")]

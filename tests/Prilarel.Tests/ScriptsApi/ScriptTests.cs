@@ -61,6 +61,8 @@ public class ScriptTests
         Assert.Equal(["past", "future"], ran);
 
         script.IsRealtime = true;
+        script.Queue(DateTime.UtcNow.AddMinutes(-1), () => ran.Add("overdue"));
+        Assert.Equal(["past", "future", "overdue"], ran);
         using var done = new ManualResetEventSlim();
         script.Queue(DateTime.UtcNow.AddMilliseconds(300), done.Set);
         Assert.False(done.IsSet);

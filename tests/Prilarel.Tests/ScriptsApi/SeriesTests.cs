@@ -69,6 +69,25 @@ public class SeriesTests
     }
 
     [Fact]
+    public void A_cloned_plot_keeps_its_values_and_is_restyled_on_its_own()
+    {
+        var plot = new PlotSeries("P", Color.Red) { [0] = 1, [1] = 2 };
+        plot.Colors[1] = Color.Blue;
+        plot.IsLineBreak[1] = true;
+
+        var clone = plot.Clone();
+        clone.Color = Color.Yellow;
+        clone[1] = 5;
+
+        Assert.Equal(Color.Red, plot.Color);
+        Assert.Equal([1.0, 2.0], plot);
+        Assert.Equal([1.0, 5.0], clone);
+        Assert.Equal([Color.Red, Color.Blue], clone.Colors);
+        Assert.Equal([false, true], clone.IsLineBreak);
+        Assert.NotSame(plot.PriceMarker, clone.PriceMarker);
+    }
+
+    [Fact]
     public void BarSeries_appends_raises_BarUpdated_and_exposes_price_series()
     {
         var bars = TestBars.Series(1, 2);
