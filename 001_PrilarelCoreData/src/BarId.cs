@@ -65,16 +65,16 @@ public readonly record struct BarId
     public override string ToString() => $"Time: {TimeUtc}; Index: {TimeRelativeIndex}";
     
     #region Comparison operators
-    public static bool operator <(BarId leftBarIndex,  BarId rightBarIndex) 
-        => leftBarIndex.CompareTo(rightBarIndex) < 0;
+    public static bool operator <(BarId left, BarId right) 
+        => left.CompareTo(right) < 0;
 
-    public static bool operator <=(BarId leftBarIndex, BarId rightBarIndex) 
-        => leftBarIndex.CompareTo(rightBarIndex) <= 0;
+    public static bool operator <=(BarId left, BarId right) 
+        => left.CompareTo(right) <= 0;
 
-    public static bool operator >(BarId leftBarIndex, BarId rightBarIndex) 
-        => leftBarIndex.CompareTo(rightBarIndex) > 0;
+    public static bool operator >(BarId left, BarId right) 
+        => left.CompareTo(right) > 0;
     
-    public static bool operator >=(BarId leftBarIndex, BarId rightBarIndex) 
-        => leftBarIndex.CompareTo(rightBarIndex) >= 0;
+    public static bool operator >=(BarId left, BarId right) 
+        => left.CompareTo(right) >= 0;
     #endregion
 }
