@@ -6,13 +6,13 @@ public static class MathExtensions
 	{
 		// A zero multiple returns value as is, since % 0 gives NaN.
 		if (multiple == 0) return value;
-		var ret = value % multiple;
+		var remainder = value % multiple;
 		// A negative value leaves a negative remainder; taken from the multiple below it instead.
-		if (ret < 0) ret += multiple;
+		if (remainder < 0) remainder += multiple;
 
-		value -= ret;
+		value -= remainder;
 		// A remainder of half or more rounds up, e.g. 7.5 to multiple 5 gives 10.
-		if (ret >= multiple / 2)
+		if (remainder >= multiple / 2)
 			value += multiple;
 
 		return value;
@@ -21,8 +21,8 @@ public static class MathExtensions
 	public static double FloorToNearestMultiple(this double value, double multiple)
 	{
 		if (multiple == 0) return value;
-		var ret = value % multiple;
-		return value - (ret < 0 ? ret + multiple : ret);
+		var remainder = value % multiple;
+		return value - (remainder < 0 ? remainder + multiple : remainder);
 	}
 
 	public static double CielToNearestMultiple(this double value, double multiple)

@@ -8,7 +8,7 @@ public static class TypeExtensions
     /// Enums report their underlying type code and count as numeric; char and Nullable&lt;T&gt; do
     /// not.
     /// </summary>
-    public static bool IsNumericType(this Type o) =>  Type.GetTypeCode(o) switch
+    public static bool IsNumericType(this Type type) =>  Type.GetTypeCode(type) switch
     {
 	    TypeCode.Byte    or TypeCode.SByte   or 
 	    TypeCode.UInt16  or TypeCode.UInt32  or TypeCode.UInt64  or
