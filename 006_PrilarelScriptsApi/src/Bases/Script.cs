@@ -83,7 +83,7 @@ public abstract class Script : IScript, IMetadata
     internal Exception? Exception { get; set; }
 
     [MemberNotNullWhen(true, nameof(Exception))]
-    internal bool HarErrored => Exception != null;
+    internal bool HasErrored => Exception != null;
 
     /// <summary>
     /// Gets a value indicating whether the script is initialized.
@@ -232,7 +232,7 @@ public abstract class Script : IScript, IMetadata
     public void RegisterException(string message)
     {
         // Replaces any earlier registered exception; only the latest message is kept, and
-        // HarErrored becomes true.
+        // HasErrored becomes true.
         Exception = new Exception(message);
     }
 

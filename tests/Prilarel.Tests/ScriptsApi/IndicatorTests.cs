@@ -97,7 +97,7 @@ public class IndicatorTests
         script.Dispose();
 
         Assert.True(script.IsInitialized);
-        Assert.True(script.HarErrored);
+        Assert.True(script.HasErrored);
         Assert.Equal(failIn, script.Exception.Message);
         Assert.Equal(failIn == "YRange", double.IsNaN(range.min));
         Assert.Equal(failIn == "DisplayName" ? "" : "F", name);
