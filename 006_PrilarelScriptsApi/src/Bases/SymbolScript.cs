@@ -46,10 +46,10 @@ public abstract class SymbolScript : Script
                 // queued and stops the rest.
                 for (int i = _pendingDelayedActions.Count - 1; i >= 0; i--)
                 {
-                    if (_pendingDelayedActions[i].Item1 > value)
+                    if (_pendingDelayedActions[i].ExecutionTimeUtc > value)
                         continue;
 
-                    _pendingDelayedActions[i].Item2();
+                    _pendingDelayedActions[i].Action();
                     _pendingDelayedActions.RemoveAt(i);
                 }
             }
@@ -82,7 +82,7 @@ public abstract class SymbolScript : Script
     /// </summary>
     internal ConcurrentDictionary<BarSeriesInfo, BarSeries> AdditionalBarSeries { get; } = [];
 
-    private readonly List<(DateTime, Action)> _pendingDelayedActions = [];
+    private readonly List<(DateTime ExecutionTimeUtc, Action Action)> _pendingDelayedActions = [];
 
     /// <summary>
     /// A script created while another SymbolScript initializes shares that script's bars.
