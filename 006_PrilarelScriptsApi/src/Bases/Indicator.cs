@@ -379,7 +379,7 @@ public abstract class Indicator : SymbolScript, IIndicator
     /// <summary>
     /// An existing Name is kept. Otherwise the PlotAttribute name is used, then the property name.
     /// </summary>
-    private void SetPlotSeries(PropertyInfo propertyInfo, in List<Func<Indicator, PlotSeries>> plotSeriesGetters)
+    private void SetPlotSeries(PropertyInfo propertyInfo, List<Func<Indicator, PlotSeries>> plotSeriesGetters)
     {
         var type = propertyInfo.PropertyType;
         var plotSeries = propertyInfo.GetValue(this) as PlotSeries;
@@ -408,7 +408,7 @@ public abstract class Indicator : SymbolScript, IIndicator
     /// Unlike plot series, an unnamed level falls back to the property's type name. Several unnamed
     /// levels of one type therefore share a name unless PlotAttribute supplies one.
     /// </summary>
-    private void SetPlotLevel(PropertyInfo propertyInfo, in List<Func<Indicator, PlotLevel>> plotLevelGetters)
+    private void SetPlotLevel(PropertyInfo propertyInfo, List<Func<Indicator, PlotLevel>> plotLevelGetters)
     {
         var type = propertyInfo.PropertyType;
         var instance = propertyInfo.GetValue(this);
