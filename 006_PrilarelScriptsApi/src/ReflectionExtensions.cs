@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
 using System.Reflection;
 using Prilarel.Scripts.Api.Attributes;
-using PrilarelApiAttributes = Prilarel.Scripts.Api.Attributes;
 
 namespace Prilarel.Scripts.Api
 {
@@ -72,7 +71,7 @@ namespace Prilarel.Scripts.Api
         {
             // Falls back to ToString when no DisplayNameAttribute is present. Combined flag values
             // such as "A, B" match no member, so they also fall back.
-            return value.GetType().GetMember(value.ToString()!).FirstOrDefault()?.GetCustomAttribute<PrilarelApiAttributes.DisplayNameAttribute>(false)?.DisplayName
+            return value.GetType().GetMember(value.ToString()!).FirstOrDefault()?.GetCustomAttribute<DisplayNameAttribute>(false)?.DisplayName
                 ?? value.ToString()!;
         }
     }
