@@ -107,14 +107,14 @@ public readonly record struct ArrowInfo
             if (Length == 0)
                 return Array.Empty<Point>();
 
-            var norm = (End - Start).Normalize();
+            var direction = (End - Start).Normalize();
             // (-y, x) is the direction turned a quarter turn. It offsets the outline to either
             // side of the arrow's axis.
-            var back = new Point(-norm.Y, norm.X);
+            var perpendicular = new Point(-direction.Y, direction.X);
             var tailWidth = Width * TailWidthRatio;
             // The head takes HeadLengthRatio of the length, measured back from the tip. With
             // Length 10 and the default 0.5, the junction sits 5 units from End.
-            var junction = End - Length * HeadLengthRatio * norm; // point between head and tail
+            var junction = End - Length * HeadLengthRatio * direction; // point between head and tail
 
             // The outline runs from the tip to one barb, down one side of the shaft to Start, and
             // back up the other side to the other barb. End is repeated so the polygon closes.
@@ -122,12 +122,12 @@ public readonly record struct ArrowInfo
             return
             [
                 End,
-                junction + (back * (Width / 2)),
-                junction + (back * (tailWidth / 2)),
-                Start + (back * (tailWidth / 2)),
-                Start - (back * (tailWidth / 2)),
-                junction - (back * (tailWidth / 2)),
-                junction - (back * (Width / 2)),
+                junction + (perpendicular * (Width / 2)),
+                junction + (perpendicular * (tailWidth / 2)),
+                Start + (perpendicular * (tailWidth / 2)),
+                Start - (perpendicular * (tailWidth / 2)),
+                junction - (perpendicular * (tailWidth / 2)),
+                junction - (perpendicular * (Width / 2)),
                 End,
             ];
         }
