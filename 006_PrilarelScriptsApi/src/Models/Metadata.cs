@@ -60,11 +60,11 @@ public class Metadata
     {
     }
 
-    internal Metadata(object obj)
+    internal Metadata(object script)
     {
         // GetType returns the runtime type, so a derived script reports its own name, full name
         // and assembly.
-        var type = obj.GetType();
+        var type = script.GetType();
         var assembly = type.Assembly;
         var assemblyName = assembly.GetName();
 
@@ -81,11 +81,11 @@ public class Metadata
         // ScriptVersion is read only from an assembly metadata entry keyed "ScriptVersion".
         // Without it the property stays null, and malformed text makes the Version constructor
         // throw.
-        var metadata = assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
+        var scriptVersion = assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
             .FirstOrDefault(a => a.Key == "ScriptVersion")?.Value;
 
-        if (!string.IsNullOrEmpty(metadata))
-            ScriptVersion = new Version(metadata);
+        if (!string.IsNullOrEmpty(scriptVersion))
+            ScriptVersion = new Version(scriptVersion);
     }
 
     /// <summary>
@@ -101,8 +101,6 @@ public class Metadata
         var seed = BitConverter.ToInt32(hash, 0);
         var random = new Random(seed);
 
-        var resourceId = random.Next(3000, 10000);
-
-        return resourceId;
+        return random.Next(3000, 10000);
     }
 }
