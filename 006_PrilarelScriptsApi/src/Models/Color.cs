@@ -351,11 +351,11 @@ public readonly struct Color: IEquatable<Color>
 
         // Unrecognised names come back from System.Drawing with IsKnownColor false, which is
         // treated as failure.
-        var dc = DrawingColor.FromName(name);
+        var drawingColor = DrawingColor.FromName(name);
 
-        if (dc.IsKnownColor)
+        if (drawingColor.IsKnownColor)
         {
-            color = FromDrawingColor(dc);
+            color = FromDrawingColor(drawingColor);
 
             return true;
         }
@@ -442,7 +442,7 @@ public readonly struct Color: IEquatable<Color>
     {
         // This reads RRGGBBAA, with alpha in the low byte. "11223344" gives r 0x11, g 0x22, b
         // 0x33, a 0x44. Each byte cast keeps only the low 8 bits of the shifted value.
-        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var r) ? r : null;
+        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var parsed) ? parsed : null;
 
         if (value is null)
             return null;
@@ -459,7 +459,7 @@ public readonly struct Color: IEquatable<Color>
     private static Color? FromArgb(string hex)
     {
         // This reads AARRGGBB. "80ff0000" gives alpha 0x80 with red 0xff and no green or blue.
-        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var r) ? r : null;
+        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var parsed) ? parsed : null;
 
         if (value is null)
             return null;
@@ -476,7 +476,7 @@ public readonly struct Color: IEquatable<Color>
     {
         // For six digits the top byte of the parsed value is zero and is ignored. "ff8800" gives r
         // 0xff, g 0x88, b 0x00 with alpha fixed at 255.
-        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var r) ? r : null;
+        uint? value = uint.TryParse(hex, NumberStyles.HexNumber, null, out var parsed) ? parsed : null;
 
         if (value is null)
             return null;
@@ -520,7 +520,7 @@ public readonly struct Color: IEquatable<Color>
     {
         // Each byte is widened to int for System.Drawing. Any value built here is in 0..255, so it
         // is always within range.
-        return DrawingColor.FromArgb((int)color.A, (int)color.R, (int)color.G, (int)color.B);
+        return DrawingColor.FromArgb(color.A, color.R, color.G, color.B);
     }
 
     /// <summary>
