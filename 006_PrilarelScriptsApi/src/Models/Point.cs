@@ -38,5 +38,5 @@ public class Point : IPoint
     public static Point operator -(Point p1, Point p2) => new(p1.X - p2.X, p1.Y - p2.Y);
     public static Point operator *(Point p, double multiplier) => new(p.X * multiplier, p.Y * multiplier);
     public static Point operator *(double multiplier, Point p) => new(p.X * multiplier, p.Y * multiplier);
-    public static Point operator /(Point p, double multiplier) => new(p.X / multiplier, p.Y / multiplier);
+    public static Point operator /(Point p, double divisor) => new(p.X / divisor, p.Y / divisor);
 }
