@@ -9,7 +9,7 @@ namespace Prilarel.Scripts.Api
         {
             // Returns 0 when the getter throws, so callers see the drawing as having no points.
             public int SafePointsCount
-                => drawing.GetValueSafe(indicator => indicator.PointsCount, 0);
+                => drawing.GetValueSafe(a => a.PointsCount, 0);
         }
 
         /// <summary>
