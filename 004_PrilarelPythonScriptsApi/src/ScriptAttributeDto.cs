@@ -76,7 +76,7 @@ namespace Prilarel.Python.Scripts.Api
         public double MinValue { get; set; } = 0;
 
         [JsonPropertyName("max_value")]
-        public double MaxValue { get; set; } = (double)int.MaxValue;
+        public double MaxValue { get; set; } = int.MaxValue;
     }
 
     [GeneratorIgnore]
