@@ -56,9 +56,9 @@ public abstract class PythonDrawingBase : Drawing
     {
         using (Py.GIL())
         {
-            dynamic drawingContextMoldule = Py.Import("tbapi.api.interfaces.idrawing_context");
-            dynamic _drawingContext = drawingContextMoldule.IDrawingContext(_existing: drawingContext);
-            ((dynamic?)_pythonScript)?.on_render(_drawingContext);
+            dynamic drawingContextModule = Py.Import("tbapi.api.interfaces.idrawing_context");
+            dynamic pyDrawingContext = drawingContextModule.IDrawingContext(_existing: drawingContext);
+            ((dynamic?)_pythonScript)?.on_render(pyDrawingContext);
         }
     }
 
