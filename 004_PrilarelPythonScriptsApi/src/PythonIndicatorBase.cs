@@ -63,13 +63,13 @@ namespace Prilarel.Python.Scripts.Api
             {
                 // The import and wrapper are made on every render so the script receives the
                 // native context wrapped in its own IDrawingContext type.
-                dynamic idrawing_context_module = Py.Import("tbapi.api.interfaces.idrawing_context");
-                var py_i_drawing_context_type = idrawing_context_module.IDrawingContext;
-                var py_context = py_i_drawing_context_type(_existing: drawingContext);
+                dynamic drawingContextModule = Py.Import("tbapi.api.interfaces.idrawing_context");
+                var drawingContextType = drawingContextModule.IDrawingContext;
+                var pyDrawingContext = drawingContextType(_existing: drawingContext);
 
                 dynamic? scriptModel = _pythonScript;
 
-                scriptModel?.on_render(py_context);
+                scriptModel?.on_render(pyDrawingContext);
             }
         }
 
