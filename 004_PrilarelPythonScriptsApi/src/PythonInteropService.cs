@@ -32,17 +32,17 @@ public class PythonInteropService
 
         // The package config is searched from the script's folder upward.
         string? directory = new FileInfo(moduleFilePath).Directory?.FullName;
-        string packageFilePath = FindPackageConfig(directory);
-        if (string.IsNullOrEmpty(packageFilePath))
+        string packageDirectory = FindPackageDirectory(directory);
+        if (string.IsNullOrEmpty(packageDirectory))
         {
             throw new Exception($"Package config file not found: {moduleFilePath}");
         }
 
-        var config = UtilityPythonScriptPackage.ConfigFromPackage(packageFilePath);
+        var config = UtilityPythonScriptPackage.ConfigFromPackage(packageDirectory);
         // The parsed config's text is the key for the assembly holding the wrapper types.
         if (config is null || !UtilityPythonAPI.TryGetAssembly(config.ToString(), out Assembly assembly))
         {
-            throw new Exception($"Wrong package config file format: {packageFilePath}");
+            throw new Exception($"Wrong package config file format: {packageDirectory}");
         }
 
         // Matches on the simple type name only; the first type found with that name wins.
@@ -57,7 +57,7 @@ public class PythonInteropService
     /// Returns the folder that holds package.config.toml, not the file path itself, walking up to
     /// the root; null if none.
     /// </summary>
-    private static string FindPackageConfig(string directoryPath)
+    private static string FindPackageDirectory(string directoryPath)
     {
         if (string.IsNullOrEmpty(directoryPath))
             return null;
@@ -69,7 +69,7 @@ public class PythonInteropService
         string candidate = Path.Combine(dir.FullName, "package.config.toml");
         return File.Exists(candidate) 
             ? Path.GetDirectoryName(candidate) 
-            : (dir.Parent != null ? FindPackageConfig(dir.Parent.FullName) : null);
+            : (dir.Parent != null ? FindPackageDirectory(dir.Parent.FullName) : null);
     }
 
     /// <summary>
