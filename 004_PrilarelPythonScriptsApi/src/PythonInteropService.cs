@@ -49,8 +49,7 @@ public class PythonInteropService
         var type = assembly.GetTypes().FirstOrDefault(x => x.Name.Equals(className))
             ?? throw new Exception($"Python script class not found: {className}");
         // The Python script is passed as the sole constructor argument.
-        var result = Activator.CreateInstance(type, script);
-        return result;
+        return Activator.CreateInstance(type, script);
     }
 
     /// <summary>
