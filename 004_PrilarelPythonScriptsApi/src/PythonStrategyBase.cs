@@ -73,9 +73,9 @@ public abstract class PythonStrategyBase : Strategy
             // Orders are wrapped in the Python-side IOrder class around the existing .NET object,
             // so the script receives the Python API type.
             dynamic? orderModule = Py.Import("tbapi.api.interfaces.orders.iorder");
-            dynamic? generatedOrder = orderModule.IOrder(_existing: order);
+            dynamic? pyOrder = orderModule.IOrder(_existing: order);
 
-            _pythonScript?.on_order_fill_update(generatedOrder);
+            _pythonScript?.on_order_fill_update(pyOrder);
         }
     }
 
@@ -86,9 +86,9 @@ public abstract class PythonStrategyBase : Strategy
         using (Py.GIL())
         {
             dynamic? orderModule = Py.Import("tbapi.api.interfaces.orders.iorder");
-            dynamic? generatedOrder = orderModule.IOrder(_existing: order);
+            dynamic? pyOrder = orderModule.IOrder(_existing: order);
 
-            _pythonScript?.on_order_update(generatedOrder);
+            _pythonScript?.on_order_update(pyOrder);
         }
     }
 
