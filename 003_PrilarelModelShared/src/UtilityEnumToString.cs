@@ -269,7 +269,7 @@ public static class UtilityEnumToString
 
 	public static int ToDirection(this ActionType actionType)
 	{
-		if ((uint)(actionType - 100) <= 1u)
+		if (actionType is ActionType.Buy or ActionType.BuyToCover)
 		{
 			return 1;
 		}
@@ -278,7 +278,7 @@ public static class UtilityEnumToString
 
 	public static int ToDirection(this DirectionType type)
 	{
-		return (type == DirectionType.Long) ? 1 : (-1);
+		return type == DirectionType.Long ? 1 : -1;
 	}
 
 	public static DayPeriod ToDayPeriod(this BarType type)
@@ -289,7 +289,7 @@ public static class UtilityEnumToString
 			BarType.Week => DayPeriod.Week, 
 			BarType.Month => DayPeriod.Month, 
 			BarType.Year => DayPeriod.Year, 
-			_ => throw new ArgumentOutOfRangeException("type", type, null), 
+			_ => throw new ArgumentOutOfRangeException(nameof(type), type, null), 
 		};
 	}
 
