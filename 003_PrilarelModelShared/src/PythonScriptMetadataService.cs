@@ -64,8 +64,8 @@ public class PythonScriptMetadataService : IDisposable
 
         foreach (var pythonScriptPackage in pythonScriptPackages)
         {
-            var pythonPackageConfig = pythonScriptPackage.PythonPackageConfig.ToString();
-            _metadata[pythonPackageConfig] = pythonScriptPackage;
+            var packageKey = pythonScriptPackage.PythonPackageConfig.ToString();
+            _metadata[packageKey] = pythonScriptPackage;
         }
 
         UpdatePythonMetadata();

@@ -107,8 +107,8 @@ public static class UtilityDeserializer
         if (string.IsNullOrEmpty(value))
             return [];
 
-        var tup = UtilityXmlParser.DeserializeStringList(node.InnerText, delimiter).Select(str => str.Split(keyValueDelimiter));
-        return tup.ToDictionary(x => x[0], x => x[1]);
+        var pairs = UtilityXmlParser.DeserializeStringList(node.InnerText, delimiter).Select(str => str.Split(keyValueDelimiter));
+        return pairs.ToDictionary(x => x[0], x => x[1]);
     }
 
     public static DateTime ReadTime(this XmlNode xmlNode, string key, DateTime defaultValue, DateTimeKind dateTimeKind)
