@@ -8,7 +8,7 @@ public static class UtilityTickSize
   /// <summary>
   /// Returns the number of decimal places in a tick size: 0.25 gives 2 and 1 gives 0.
   /// </summary>
-  public static int GetTickSize(double tickSize)
+  public static int GetDecimalPlaces(double tickSize)
   {
     var convertedTickSize = System.Convert.ToString(tickSize, CultureInfo.InvariantCulture);
     

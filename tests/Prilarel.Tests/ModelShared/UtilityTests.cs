@@ -50,11 +50,11 @@ public class UtilityTests : TempFolder
 	[InlineData(1e-5, 5)]
 	public void TickSize_CountsDecimals(double tickSize, int decimals)
 	{
-		Assert.Equal(decimals, UtilityTickSize.GetTickSize(tickSize));
+		Assert.Equal(decimals, UtilityTickSize.GetDecimalPlaces(tickSize));
 	}
 
 	[Fact]
-	public void TickSize_RejectsANegativeSize() => Assert.Throws<FormatException>(() => UtilityTickSize.GetTickSize(-0.25));
+	public void TickSize_RejectsANegativeSize() => Assert.Throws<FormatException>(() => UtilityTickSize.GetDecimalPlaces(-0.25));
 
 	[Fact]
 	public void Formatting_NumbersAndCurrencies()
