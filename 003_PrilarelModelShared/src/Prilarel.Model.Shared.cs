@@ -456,11 +456,10 @@ namespace Prilarel.Model.Shared
             lock (_lock)
             {
                 using var reader = new StreamReader(path, Encoding.UTF8, false);
-                var document = new XmlDocument
+                return new XmlDocument
                 {
                     InnerXml = reader.ReadToEnd().DecryptString(),
                 };
-                return document;
             }
         }
 
