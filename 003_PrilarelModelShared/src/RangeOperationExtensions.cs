@@ -34,7 +34,7 @@ public static class RangeOperationExtensions
 		switch (minComarisonResult)
 		{
 			case -1:
-				return inclusive ? -1 : -1;
+				return -1;
 			case 0 when inclusive:
 				return 0;
 			case 0:
