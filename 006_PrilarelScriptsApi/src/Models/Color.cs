@@ -16,107 +16,107 @@ public readonly struct Color: IEquatable<Color>
     /// <summary>
     /// Represents a fully transparent color with no visible color components.
     /// </summary>
-    public static readonly Color Transparent  = (Color)"#00ffffff";
+    public static readonly Color Transparent  = "#00ffffff";
 
     /// <summary>
     /// Represents the color white.
     /// </summary>
-    public static readonly Color White        = (Color)"#ffffff";
+    public static readonly Color White        = "#ffffff";
 
     /// <summary>
     /// Represents a light gray color.
     /// </summary>
-    public static readonly Color LightGray    = (Color)"#d1d4dc";
+    public static readonly Color LightGray    = "#d1d4dc";
 
     /// <summary>
     /// Represents the color silver.
     /// </summary>
-    public static readonly Color Silver       = (Color)"#b2b5be";
+    public static readonly Color Silver       = "#b2b5be";
 
     /// <summary>
     /// Represents a cool gray color.
     /// </summary>
-    public static readonly Color CoolGray     = (Color)"#9598a1";
+    public static readonly Color CoolGray     = "#9598a1";
 
     /// <summary>
     /// Represents a steel gray color.
     /// </summary>
-    public static readonly Color SteelGray    = (Color)"#787b86";
+    public static readonly Color SteelGray    = "#787b86";
 
     /// <summary>
     /// Represents a gunmetal gray color.
     /// </summary>
-    public static readonly Color Gunmetal     = (Color)"#5d606b";
+    public static readonly Color Gunmetal     = "#5d606b";
 
     /// <summary>
     /// Represents a gray color.
     /// </summary>
-    public static readonly Color Gray         = (Color)"#808080";
+    public static readonly Color Gray         = "#808080";
 
     /// <summary>
     /// Represents a dim gray color, which is a shade of gray darker than medium gray.
     /// </summary>
-    public static readonly Color DimGray      = (Color)"#696969";
+    public static readonly Color DimGray      = "#696969";
 
     /// <summary>
     /// Represents a dark gray color.
     /// </summary>
-    public static readonly Color DarkGray     = (Color)"#333333";
+    public static readonly Color DarkGray     = "#333333";
 
     /// <summary>
     /// Represents the color black.
     /// </summary>
-    public static readonly Color Black        = (Color)"#000000";
+    public static readonly Color Black        = "#000000";
 
     /// <summary>
     /// Represents the color red.
     /// </summary>
-    public static readonly Color Red          = (Color)"#f23645";
+    public static readonly Color Red          = "#f23645";
 
     /// <summary>
     /// Represents the color orange.
     /// </summary>
-    public static readonly Color Orange       = (Color)"#ff9800";
+    public static readonly Color Orange       = "#ff9800";
 
     /// <summary>
     /// Represents the color yellow.
     /// </summary>
-    public static readonly Color Yellow       = (Color)"#ffeb3b";
+    public static readonly Color Yellow       = "#ffeb3b";
 
     /// <summary>
     /// Represents the color green.
     /// </summary>
-    public static readonly Color Green        = (Color)"#4caf50";
+    public static readonly Color Green        = "#4caf50";
 
     /// <summary>
     /// Represents the teal green color, a shade of greenish-blue.
     /// </summary>
-    public static readonly Color TealGreen    = (Color)"#089981";
+    public static readonly Color TealGreen    = "#089981";
 
     /// <summary>
     /// Represents the cyan color.
     /// </summary>
-    public static readonly Color Cyan         = (Color)"#00bcd4";
+    public static readonly Color Cyan         = "#00bcd4";
 
     /// <summary>
     /// Represents the blue color.
     /// </summary>
-    public static readonly Color Blue         = (Color)"#2962ff";
+    public static readonly Color Blue         = "#2962ff";
 
     /// <summary>
     /// Represents a deep purple color.
     /// </summary>
-    public static readonly Color DeepPurple   = (Color)"#673ab7";
+    public static readonly Color DeepPurple   = "#673ab7";
 
     /// <summary>
     /// Represents the color purple.
     /// </summary>
-    public static readonly Color Purple       = (Color)"#7b1fa2";
+    public static readonly Color Purple       = "#7b1fa2";
 
     /// <summary>
     /// Represents the color pink.
     /// </summary>
-    public static readonly Color Pink         = (Color)"#e91e63";
+    public static readonly Color Pink         = "#e91e63";
 
     /// <summary>
     /// Represents an uninitialized or default color value.
