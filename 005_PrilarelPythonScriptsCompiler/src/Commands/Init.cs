@@ -46,7 +46,7 @@ class Init : AsyncCommand<Init.Settings>
     {                
         var content = Toml.FromModel(new PythonPackageConfig() { Name = directoryInfo.Name, Version = "1.0.0.0" });
         // WriteAllTextAsync replaces an existing package.config.toml without asking.
-        await File.WriteAllTextAsync(Path.Combine(directoryInfo.FullName, "package.config.toml"), content);
+        await File.WriteAllTextAsync(Path.Combine(directoryInfo.FullName, UtilityPythonScriptPackage.PackageConfigFileName), content);
     }
     
     /// <summary>
