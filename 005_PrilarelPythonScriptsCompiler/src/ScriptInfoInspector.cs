@@ -179,7 +179,7 @@ internal static class ScriptInfoInspector
             var pythonScript = (string) attrObj.to_json().ToString();
 
             var scriptDescriptor = GetScriptDescriptor(pythonScript);
-            scriptMetadata?.ScriptDescriptors.Add(scriptDescriptor);
+            scriptMetadata.ScriptDescriptors.Add(scriptDescriptor);
         }
 
         return scriptMetadata;
@@ -197,9 +197,7 @@ internal static class ScriptInfoInspector
 
         // Migrating with long.MaxValue as the target brings the DTO up to the newest schema before
         // Mapster maps it to the API type.
-        var descriptor = descriptorDto.JsonMigrate(long.MaxValue).Adapt<ScriptDescriptorDto, ScriptDescriptor>();
-
-        return descriptor;
+        return descriptorDto.JsonMigrate(long.MaxValue).Adapt<ScriptDescriptorDto, ScriptDescriptor>();
     }
 
     private static ScriptDetails GetScriptDetails(string pythonScript)
@@ -211,9 +209,7 @@ internal static class ScriptInfoInspector
             throw new NotSupportedException(nameof(ScriptDetailsDto));
         }
 
-        var meta = metaDto.JsonMigrate(long.MaxValue).Adapt<ScriptDetailsDto, ScriptDetails>();
-
-        return meta;
+        return metaDto.JsonMigrate(long.MaxValue).Adapt<ScriptDetailsDto, ScriptDetails>();
     }
 
     /// <summary>
