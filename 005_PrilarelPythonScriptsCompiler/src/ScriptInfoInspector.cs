@@ -176,18 +176,18 @@ internal static class ScriptInfoInspector
                 continue;
             }
 
-            var pythonScript = (string) attrObj.to_json().ToString();
+            var descriptorJson = (string) attrObj.to_json().ToString();
 
-            var scriptDescriptor = GetScriptDescriptor(pythonScript);
+            var scriptDescriptor = GetScriptDescriptor(descriptorJson);
             scriptMetadata.ScriptDescriptors.Add(scriptDescriptor);
         }
 
         return scriptMetadata;
     }
 
-    private static ScriptDescriptor GetScriptDescriptor(string pythonScript)
+    private static ScriptDescriptor GetScriptDescriptor(string json)
     {
-        var descriptorDto = JsonSerializer.Deserialize<ScriptDescriptorDto>(pythonScript, _jsonSerializerOptions);
+        var descriptorDto = JsonSerializer.Deserialize<ScriptDescriptorDto>(json, _jsonSerializerOptions);
 
         if (descriptorDto is null)
         {
@@ -200,9 +200,9 @@ internal static class ScriptInfoInspector
         return descriptorDto.JsonMigrate(long.MaxValue).Adapt<ScriptDescriptorDto, ScriptDescriptor>();
     }
 
-    private static ScriptDetails GetScriptDetails(string pythonScript)
+    private static ScriptDetails GetScriptDetails(string json)
     {
-        var metaDto = JsonSerializer.Deserialize<ScriptDetailsDto>(pythonScript, _jsonSerializerOptions);
+        var metaDto = JsonSerializer.Deserialize<ScriptDetailsDto>(json, _jsonSerializerOptions);
 
         if (metaDto is null)
         {
