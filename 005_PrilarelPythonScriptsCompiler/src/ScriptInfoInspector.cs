@@ -75,21 +75,21 @@ internal static class ScriptInfoInspector
         // thread; TryGetScriptInfos forces that with ToList.
         using var _ = Py.GIL();
 
-        var (inspectClass, builtins, scriptClasses) = GetPythonScript(pythonScriptFilePath, solutionFilePath);
+        var (inspect, builtins, scriptModule) = GetPythonScript(pythonScriptFilePath, solutionFilePath);
 
-        foreach (var scriptClass in builtins.dir(scriptClasses))
+        foreach (var attributeName in builtins.dir(scriptModule))
         {
-            var name = scriptClass.ToString();
-            dynamic tbScriptClass = scriptClasses.GetAttr(name);
+            var name = attributeName.ToString();
+            dynamic tbScriptClass = scriptModule.GetAttr(name);
 
-            if (!inspectClass.isclass(tbScriptClass).As<bool>())
+            if (!inspect.isclass(tbScriptClass).As<bool>())
             {
                 continue;
             }
 
             // Skips classes the script only imports, so a decorated base class from another module
             // is not emitted a second time.
-            if (tbScriptClass.__module__.ToString() != scriptClasses.__name__.ToString())
+            if (tbScriptClass.__module__.ToString() != scriptModule.__name__.ToString())
             {
                 continue;
             }
@@ -127,7 +127,7 @@ internal static class ScriptInfoInspector
         }
     }
 
-    private static (dynamic InspectClass, dynamic Builtins, dynamic ScriptClasses) GetPythonScript(string pythonScriptFilePath, string solutionFilePath)
+    private static (dynamic Inspect, dynamic Builtins, dynamic ScriptModule) GetPythonScript(string pythonScriptFilePath, string solutionFilePath)
     {
         var solutionDirectory = Path.GetDirectoryName(solutionFilePath);
 
@@ -218,8 +218,8 @@ internal static class ScriptInfoInspector
     /// </summary>
     private static bool IsSubclassOfDescriptorBase(PyObject obj)
     {
-        using var serializeObject = obj.GetAttr("__class__");
-        using var mro = serializeObject.GetAttr("__mro__");
+        using var objectClass = obj.GetAttr("__class__");
+        using var mro = objectClass.GetAttr("__mro__");
         using var baseTypes = new PyTuple(mro);
 
         foreach (PyObject type in baseTypes)
