@@ -50,24 +50,24 @@ internal static class ScriptInfoInspector
         AllowOutOfOrderMetadataProperties = true
     };
 
-    internal static bool TryGetScriptInfos(string pythonScriptFilePath, string solutionFilePath, [NotNullWhen(true)] out IList<CSharpScriptInfo>? cSharpScriptInfo)
+    internal static bool TryGetScriptInfos(string pythonScriptFilePath, string projectFilePath, [NotNullWhen(true)] out IList<CSharpScriptInfo>? cSharpScriptInfos)
     {
-        cSharpScriptInfo = null;
+        cSharpScriptInfos = null;
         // ToList runs the whole Python walk now, while the interpreter lock is taken inside the
         // iterator, rather than leaving a lazy sequence for later callers.
-        var scriptInfos = GetScriptInfos(pythonScriptFilePath, solutionFilePath).ToList();
+        var scriptInfos = GetScriptInfos(pythonScriptFilePath, projectFilePath).ToList();
 
         if (scriptInfos.Count == 0)
         {
             return false;
         }
 
-        cSharpScriptInfo = scriptInfos;
+        cSharpScriptInfos = scriptInfos;
 
         return true;
     }
 
-    private static IEnumerable<CSharpScriptInfo> GetScriptInfos(string pythonScriptFilePath, string solutionFilePath)
+    private static IEnumerable<CSharpScriptInfo> GetScriptInfos(string pythonScriptFilePath, string projectFilePath)
     {
         var directoryPath = Path.GetDirectoryName(pythonScriptFilePath)!;
 
@@ -75,7 +75,7 @@ internal static class ScriptInfoInspector
         // thread; TryGetScriptInfos forces that with ToList.
         using var _ = Py.GIL();
 
-        var (inspect, builtins, scriptModule) = GetPythonScript(pythonScriptFilePath, solutionFilePath);
+        var (inspect, builtins, scriptModule) = GetPythonScript(pythonScriptFilePath, projectFilePath);
 
         foreach (var attributeName in builtins.dir(scriptModule))
         {
@@ -127,22 +127,22 @@ internal static class ScriptInfoInspector
         }
     }
 
-    private static (dynamic Inspect, dynamic Builtins, dynamic ScriptModule) GetPythonScript(string pythonScriptFilePath, string solutionFilePath)
+    private static (dynamic Inspect, dynamic Builtins, dynamic ScriptModule) GetPythonScript(string pythonScriptFilePath, string projectFilePath)
     {
-        var solutionDirectory = Path.GetDirectoryName(solutionFilePath);
+        var projectDirectory = Path.GetDirectoryName(projectFilePath);
 
-        var pathImport = GetPythonScriptImportPath(pythonScriptFilePath, solutionDirectory);
+        var importPath = GetPythonScriptImportPath(pythonScriptFilePath, projectDirectory);
 
         using var _ = Py.GIL();
 
         dynamic sys = Py.Import("sys");
-        // The solution directory goes on sys.path so the dotted import path computed from it
+        // The project directory goes on sys.path so the dotted import path computed from it
         // resolves; each call appends it again.
-        sys.path.append(solutionDirectory);
+        sys.path.append(projectDirectory);
 
         dynamic inspect = Py.Import("inspect");
         dynamic builtins = Py.Import("builtins");
-        dynamic module = Py.Import(pathImport);
+        dynamic module = Py.Import(importPath);
 
         return (inspect, builtins, module);
     }
