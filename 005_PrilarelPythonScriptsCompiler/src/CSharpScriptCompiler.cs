@@ -64,19 +64,19 @@ public sealed class CSharpScriptCompiler
 
     public void RegenerateCSharpScripts()
     {
-        var pythonFilePathes = Directory.EnumerateFiles(
+        var pythonFilePaths = Directory.EnumerateFiles(
             _pythonScriptsPath, "*.py", SearchOption.AllDirectories);
 
-        GenerateCSharpScripts(pythonFilePathes);
+        GenerateCSharpScripts(pythonFilePaths);
     }
 
-    private void GenerateCSharpScripts(IEnumerable<string> pythonScriptFilePathes)
+    private void GenerateCSharpScripts(IEnumerable<string> pythonScriptFilePaths)
     {
         // Class names must be unique across all scanned Python files, not just within one file,
         // because each becomes a file named after the class.
         var scriptNames = new HashSet<string>();
 
-        foreach (var pythonScriptFilePath in pythonScriptFilePathes)
+        foreach (var pythonScriptFilePath in pythonScriptFilePaths)
         {
             if (!ScriptInfoInspector.TryGetScriptInfos(pythonScriptFilePath, _projectFilePath, out var scriptInfos))
             {
