@@ -27,7 +27,7 @@ class Init : AsyncCommand<Init.Settings>
         if (!directoryInfo.Exists)
         {
             AnsiConsole.MarkupLine($"[red]Failed to initialize project ...[/]");
-            AnsiConsole.MarkupLine($"[red]Error: Directory {directoryInfo?.FullName} does not exist.[/]");
+            AnsiConsole.MarkupLine($"[red]Error: Directory {directoryInfo.FullName} does not exist.[/]");
             return 1;
         }
         
