@@ -50,24 +50,24 @@ internal static class ScriptInfoInspector
         AllowOutOfOrderMetadataProperties = true
     };
 
-    internal static bool TryGetScriptInfos(string pythonScriptFilePath, string solutionFilePath, [NotNullWhen(true)] out IList<CSharpScriptInfo>? cSharpScriptInfo)
+    internal static bool TryGetScriptInfos(string pythonScriptFilePath, string projectFilePath, [NotNullWhen(true)] out IList<CSharpScriptInfo>? cSharpScriptInfos)
     {
-        cSharpScriptInfo = null;
+        cSharpScriptInfos = null;
         // ToList runs the whole Python walk now, while the interpreter lock is taken inside the
         // iterator, rather than leaving a lazy sequence for later callers.
-        var scriptInfos = GetScriptInfos(pythonScriptFilePath, solutionFilePath).ToList();
+        var scriptInfos = GetScriptInfos(pythonScriptFilePath, projectFilePath).ToList();
 
         if (scriptInfos.Count == 0)
         {
             return false;
         }
 
-        cSharpScriptInfo = scriptInfos;
+        cSharpScriptInfos = scriptInfos;
 
         return true;
     }
 
-    private static IEnumerable<CSharpScriptInfo> GetScriptInfos(string pythonScriptFilePath, string solutionFilePath)
+    private static IEnumerable<CSharpScriptInfo> GetScriptInfos(string pythonScriptFilePath, string projectFilePath)
     {
         var directoryPath = Path.GetDirectoryName(pythonScriptFilePath)!;
 
@@ -75,21 +75,21 @@ internal static class ScriptInfoInspector
         // thread; TryGetScriptInfos forces that with ToList.
         using var _ = Py.GIL();
 
-        var (inspectClass, builtins, scriptClasses) = GetPythonScript(pythonScriptFilePath, solutionFilePath);
+        var (inspect, builtins, scriptModule) = GetPythonScript(pythonScriptFilePath, projectFilePath);
 
-        foreach (var scriptClass in builtins.dir(scriptClasses))
+        foreach (var attributeName in builtins.dir(scriptModule))
         {
-            var name = scriptClass.ToString();
-            dynamic tbScriptClass = scriptClasses.GetAttr(name);
+            var name = attributeName.ToString();
+            dynamic tbScriptClass = scriptModule.GetAttr(name);
 
-            if (!inspectClass.isclass(tbScriptClass).As<bool>())
+            if (!inspect.isclass(tbScriptClass).As<bool>())
             {
                 continue;
             }
 
             // Skips classes the script only imports, so a decorated base class from another module
             // is not emitted a second time.
-            if (tbScriptClass.__module__.ToString() != scriptClasses.__name__.ToString())
+            if (tbScriptClass.__module__.ToString() != scriptModule.__name__.ToString())
             {
                 continue;
             }
@@ -127,22 +127,22 @@ internal static class ScriptInfoInspector
         }
     }
 
-    private static (dynamic InspectClass, dynamic Builtins, dynamic ScriptClasses) GetPythonScript(string pythonScriptFilePath, string solutionFilePath)
+    private static (dynamic Inspect, dynamic Builtins, dynamic ScriptModule) GetPythonScript(string pythonScriptFilePath, string projectFilePath)
     {
-        var solutionDirectory = Path.GetDirectoryName(solutionFilePath);
+        var projectDirectory = Path.GetDirectoryName(projectFilePath);
 
-        var pathImport = GetPythonScriptImportPath(pythonScriptFilePath, solutionDirectory);
+        var importPath = GetPythonScriptImportPath(pythonScriptFilePath, projectDirectory);
 
         using var _ = Py.GIL();
 
         dynamic sys = Py.Import("sys");
-        // The solution directory goes on sys.path so the dotted import path computed from it
+        // The project directory goes on sys.path so the dotted import path computed from it
         // resolves; each call appends it again.
-        sys.path.append(solutionDirectory);
+        sys.path.append(projectDirectory);
 
         dynamic inspect = Py.Import("inspect");
         dynamic builtins = Py.Import("builtins");
-        dynamic module = Py.Import(pathImport);
+        dynamic module = Py.Import(importPath);
 
         return (inspect, builtins, module);
     }
@@ -176,18 +176,18 @@ internal static class ScriptInfoInspector
                 continue;
             }
 
-            var pythonScript = (string) attrObj.to_json().ToString();
+            var descriptorJson = (string) attrObj.to_json().ToString();
 
-            var scriptDescriptor = GetScriptDescriptor(pythonScript);
-            scriptMetadata?.ScriptDescriptors.Add(scriptDescriptor);
+            var scriptDescriptor = GetScriptDescriptor(descriptorJson);
+            scriptMetadata.ScriptDescriptors.Add(scriptDescriptor);
         }
 
         return scriptMetadata;
     }
 
-    private static ScriptDescriptor GetScriptDescriptor(string pythonScript)
+    private static ScriptDescriptor GetScriptDescriptor(string json)
     {
-        var descriptorDto = JsonSerializer.Deserialize<ScriptDescriptorDto>(pythonScript, _jsonSerializerOptions);
+        var descriptorDto = JsonSerializer.Deserialize<ScriptDescriptorDto>(json, _jsonSerializerOptions);
 
         if (descriptorDto is null)
         {
@@ -197,23 +197,19 @@ internal static class ScriptInfoInspector
 
         // Migrating with long.MaxValue as the target brings the DTO up to the newest schema before
         // Mapster maps it to the API type.
-        var descriptor = descriptorDto.JsonMigrate(long.MaxValue).Adapt<ScriptDescriptorDto, ScriptDescriptor>();
-
-        return descriptor;
+        return descriptorDto.JsonMigrate(long.MaxValue).Adapt<ScriptDescriptorDto, ScriptDescriptor>();
     }
 
-    private static ScriptDetails GetScriptDetails(string pythonScript)
+    private static ScriptDetails GetScriptDetails(string json)
     {
-        var metaDto = JsonSerializer.Deserialize<ScriptDetailsDto>(pythonScript, _jsonSerializerOptions);
+        var metaDto = JsonSerializer.Deserialize<ScriptDetailsDto>(json, _jsonSerializerOptions);
 
         if (metaDto is null)
         {
             throw new NotSupportedException(nameof(ScriptDetailsDto));
         }
 
-        var meta = metaDto.JsonMigrate(long.MaxValue).Adapt<ScriptDetailsDto, ScriptDetails>();
-
-        return meta;
+        return metaDto.JsonMigrate(long.MaxValue).Adapt<ScriptDetailsDto, ScriptDetails>();
     }
 
     /// <summary>
@@ -222,8 +218,8 @@ internal static class ScriptInfoInspector
     /// </summary>
     private static bool IsSubclassOfDescriptorBase(PyObject obj)
     {
-        using var serializeObject = obj.GetAttr("__class__");
-        using var mro = serializeObject.GetAttr("__mro__");
+        using var objectClass = obj.GetAttr("__class__");
+        using var mro = objectClass.GetAttr("__mro__");
         using var baseTypes = new PyTuple(mro);
 
         foreach (PyObject type in baseTypes)
