@@ -12,47 +12,47 @@ public static class DateTimeExtensions
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static DateTime AddMicroseconds(this DateTime self, int microseconds)
 	{
-		return self.AddTicks(microseconds * 10L);
+		return self.AddTicks((long)microseconds * TICKS_PER_MICROSECOND);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static DateTime AddNanoseconds(this DateTime self, int nanoseconds)
 	{
-		return self.AddTicks((long)Math.Round((double)nanoseconds / 100.0));
+		return self.AddTicks((long)Math.Round((double)nanoseconds / NANOSECONDS_PER_TICK));
 	}
 
 	public static int Microseconds(this DateTime self)
 	{
-		return (int)Math.Floor(self.Ticks % 10000 / 10f);
+		return (int)Math.Floor(self.Ticks % TICKS_PER_MILLISECOND / (float)TICKS_PER_MICROSECOND);
 	}
 
 	public static int Nanoseconds(this DateTime self)
 	{
-		return (int)(self.Ticks % 10000 % 10) * 100;
+		return (int)(self.Ticks % TICKS_PER_MILLISECOND % TICKS_PER_MICROSECOND) * NANOSECONDS_PER_TICK;
 	}
 
 	public static DateTime GetStartOfPeriod(this DateTime dt, DayPeriod period)
 	{
 		dt = dt.Date;
-		DateTime x;
+		DateTime result;
 		switch (period)
 		{
 		case DayPeriod.Day:
-			x = dt;
+			result = dt;
 			break;
 		case DayPeriod.Week:
-			x = dt.AddDays(-((7 + (int)dt.DayOfWeek) % 7));
+			result = dt.AddDays(-((7 + (int)dt.DayOfWeek) % 7));
 			break;
 		case DayPeriod.Month:
-			x = dt.With(day: 1);
+			result = dt.With(day: 1);
 			break;
 		case DayPeriod.Year:
-			x = dt.With(month: 1, day: 1);
+			result = dt.With(month: 1, day: 1);
 			break;
 		default:
-			throw new ArgumentOutOfRangeException("period", period, null);
+			throw new ArgumentOutOfRangeException(nameof(period), period, null);
 		}
-		return x;
+		return result;
 	}
 
 	public static DateTime GetEndOfPeriod(this DateTime dt, DayPeriod period)
@@ -74,32 +74,21 @@ public static class DateTimeExtensions
 			result = dt.With(year: dt.Year + 1, month: 1, day: 1).AddDays(-1.0);
 			break;
 		default:
-			throw new ArgumentOutOfRangeException("period", period, null);
+			throw new ArgumentOutOfRangeException(nameof(period), period, null);
 		}
 		return result;
 	}
 
 	public static DateTime With(this DateTime dt, int? year = null, int? month = null, int? day = null, int? hour = null, int? minute = null, int? second = null, int? millisecond = null, int? microsecond = null, DateTimeKind? kind = null)
 	{
-		int valueOrDefault = (year ?? dt.Year);
-		int valueOrDefault2 = (month ?? dt.Month);
-		int valueOrDefault3 = (day ?? dt.Day);
-		int valueOrDefault4 = (hour ?? dt.Hour);
-		int valueOrDefault5 = (minute ?? dt.Minute);
-		int valueOrDefault6 = (second ?? dt.Second);
-		int valueOrDefault7 = (millisecond ?? dt.Millisecond);
-		int valueOrDefault8 = (microsecond ?? dt.Microsecond);
-		DateTimeKind valueOrDefault9 = (kind ?? dt.Kind);
-		return new DateTime(valueOrDefault, valueOrDefault2, valueOrDefault3, valueOrDefault4, valueOrDefault5, valueOrDefault6, valueOrDefault7, valueOrDefault8, valueOrDefault9);
+		return new DateTime(year ?? dt.Year, month ?? dt.Month, day ?? dt.Day, hour ?? dt.Hour, minute ?? dt.Minute, second ?? dt.Second, millisecond ?? dt.Millisecond, microsecond ?? dt.Microsecond, kind ?? dt.Kind);
 	}
 
 	public static DateTime ClampTime(DateTime timeStamp, DateTime minTime, DateTime maxTime)
 	{
 		if (minTime > maxTime)
 		{
-			DateTime dateTime = minTime;
-			minTime = maxTime;
-			maxTime = dateTime;
+			(minTime, maxTime) = (maxTime, minTime);
 		}
 		if (timeStamp < minTime)
 		{
