@@ -15,20 +15,19 @@ public static class LinqExtensions
 
 	public static bool AllSetsIdentical<TItem>(this IEnumerable<IEnumerable<TItem>> sets)
 	{
-		HashSet<TItem> hashSet = null;
+		HashSet<TItem> firstSet = null;
 		foreach (IEnumerable<TItem> set in sets)
 		{
-			if (hashSet == null)
+			if (firstSet == null)
 			{
-				HashSet<TItem> hashSet2 = new HashSet<TItem>();
+				firstSet = new HashSet<TItem>();
 				foreach (TItem item in set)
 				{
-					hashSet2.Add(item);
+					firstSet.Add(item);
 				}
-				hashSet = hashSet2;
 				continue;
 			}
-			if (!IsIdenticalSet(hashSet, set))
+			if (!IsIdenticalSet(firstSet, set))
 			{
 				return false;
 			}
@@ -43,7 +42,7 @@ public static class LinqExtensions
 		{
 			return default(TItem);
 		}
-		return array.GroupBy((TItem item) => item).MaxBy((IGrouping<TItem, TItem> g) => g.Count()).FirstOrDefault();
+		return array.GroupBy(item => item).MaxBy(g => g.Count()).FirstOrDefault();
 	}
 
 	public static IEnumerable<T[]> GetSubsets<T>(this IEnumerable<T> items, int size)
@@ -57,7 +56,7 @@ public static class LinqExtensions
 		int lastIndex = size - 1;
 		while (indices[0] <= itemsArr.Length - size)
 		{
-			yield return indices.Select((int a) => itemsArr[a]).ToArray();
+			yield return indices.Select(index => itemsArr[index]).ToArray();
 			indices[lastIndex]++;
 			for (int i = lastIndex; i > 0; i--)
 			{
@@ -75,42 +74,42 @@ public static class LinqExtensions
 
 	public static double WeightedSum<T>(this IEnumerable<T> items, Func<T, double> selector, Func<T, double> weightSelector)
 	{
-		double num = 0.0;
+		double sum = 0.0;
 		foreach (T item in items)
 		{
-			double num3 = weightSelector(item);
-			num += selector(item) * num3;
+			double weight = weightSelector(item);
+			sum += selector(item) * weight;
 		}
-		return num;
+		return sum;
 	}
 
 	public static double WeightedAverage<T>(this IEnumerable<T> items, Func<T, double> selector, Func<T, double> weightSelector)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
+		double weightedSum = 0.0;
+		double totalWeight = 0.0;
 		foreach (T item in items)
 		{
-			double num3 = weightSelector(item);
-			num2 += num3;
-			num += selector(item) * num3;
+			double weight = weightSelector(item);
+			totalWeight += weight;
+			weightedSum += selector(item) * weight;
 		}
-		if (!(num2 > 0.0))
+		if (!(totalWeight > 0.0))
 		{
 			return 0.0;
 		}
-		return num / num2;
+		return weightedSum / totalWeight;
 	}
 
 	public static double WeightedStdDev<T>(this IEnumerable<T> items, Func<T, double> selector, Func<T, double> weightSelector)
 	{
 		T[] collection = items.ToArray();
 		double avg = collection.WeightedAverage(selector, weightSelector);
-		return Math.Sqrt(collection.WeightedAverage((T i) => Math.Pow(selector(i) - avg, 2.0), weightSelector));
+		return Math.Sqrt(collection.WeightedAverage(item => Math.Pow(selector(item) - avg, 2.0), weightSelector));
 	}
 
 	public static double StdDev<T>(this IEnumerable<T> items, Func<T, double> selector)
 	{
-		return items.WeightedStdDev(selector, (T _) => 1.0);
+		return items.WeightedStdDev(selector, _ => 1.0);
 	}
 
 	public static double AverageOrDefault<T>(this IEnumerable<T> items, Func<T, double> selector, double defaultValue = 0.0)
