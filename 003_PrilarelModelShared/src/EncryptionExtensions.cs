@@ -13,15 +13,15 @@ public static class EncryptionExtensions
 	{
 		try
 		{
-			byte[] array = new byte[16];
-			byte[] array2 = Convert.FromBase64String(message);
+			byte[] iv = new byte[16];
+			byte[] encryptedBytes = Convert.FromBase64String(message);
 			using Aes aes = Aes.Create();
 			aes.Key = Encoding.UTF8.GetBytes(key ?? PASSWORD);
-			aes.IV = array;
+			aes.IV = iv;
 			ICryptoTransform transform = aes.CreateDecryptor(aes.Key, aes.IV);
-			using MemoryStream stream = new MemoryStream(array2);
-			using CryptoStream stream2 = new CryptoStream(stream, transform, CryptoStreamMode.Read);
-			using StreamReader streamReader = new StreamReader(stream2);
+			using MemoryStream stream = new MemoryStream(encryptedBytes);
+			using CryptoStream cryptoStream = new CryptoStream(stream, transform, CryptoStreamMode.Read);
+			using StreamReader streamReader = new StreamReader(cryptoStream);
 			return streamReader.ReadToEnd();
 		}
 		catch
@@ -32,12 +32,12 @@ public static class EncryptionExtensions
 
 	public static string EncryptString(this string message, string? key = null)
 	{
-		byte[] array = new byte[16];
-		byte[] array2;
+		byte[] iv = new byte[16];
+		byte[] encryptedBytes;
 		using (Aes aes = Aes.Create())
 		{
 			aes.Key = Encoding.UTF8.GetBytes(key ?? PASSWORD);
-			aes.IV = array;
+			aes.IV = iv;
 			ICryptoTransform cryptoTransform = aes.CreateEncryptor(aes.Key, aes.IV);
 			using MemoryStream memoryStream = new MemoryStream();
 			using (CryptoStream stream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write))
@@ -45,8 +45,8 @@ public static class EncryptionExtensions
 				using StreamWriter writer = new StreamWriter(stream);
 				writer.Write(message);
 			}
-			array2 = memoryStream.ToArray();
+			encryptedBytes = memoryStream.ToArray();
 		}
-		return Convert.ToBase64String(array2);
+		return Convert.ToBase64String(encryptedBytes);
 	}
 }

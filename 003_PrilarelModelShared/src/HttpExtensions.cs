@@ -19,9 +19,9 @@ public static class HttpExtensions
 
 	public static string ToQueryString(this NameValueCollection nameValueCollection)
 	{
-		ArgumentNullException.ThrowIfNull(nameValueCollection, "nameValueCollection");
-		NameValueCollection nameValueCollection2 = HttpUtility.ParseQueryString(string.Empty);
-		nameValueCollection2.Add(nameValueCollection);
-		return nameValueCollection2.ToString();
+		ArgumentNullException.ThrowIfNull(nameValueCollection, nameof(nameValueCollection));
+		NameValueCollection query = HttpUtility.ParseQueryString(string.Empty);
+		query.Add(nameValueCollection);
+		return query.ToString();
 	}
 }

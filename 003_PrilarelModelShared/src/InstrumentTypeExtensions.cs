@@ -6,7 +6,7 @@ public static class InstrumentTypeExtensions
 {
 	public static bool ShouldAdjustForSplitsAndDividends(this InstrumentType type)
 	{
-		if (type != InstrumentType.PerpetualContract && (uint)(type - 106) > 2u)
+		if (type != InstrumentType.PerpetualContract && (uint)(type - InstrumentType.Equity) > (uint)(InstrumentType.MutualFund - InstrumentType.Equity))
 		{
 			return false;
 		}
