@@ -20,7 +20,6 @@ namespace Prilarel.Model.Shared
 
         private NonnegativeDouble(double value)
         {
-            Value = Double.Epsilon;
             Value = value;
         }
 
@@ -53,38 +52,38 @@ namespace Prilarel.Model.Shared
         /// Attempts to construct an instance of this struct and returns true if it succeeded.
         /// </summary>
         /// <param name="value">Value to create the instance from.</param>
-        /// <param name="double">Value created on success.</param>
-        public static bool TryConstruct(double value, out NonnegativeDouble @double)
+        /// <param name="instance">Value created on success.</param>
+        public static bool TryConstruct(double value, out NonnegativeDouble instance)
         {
             if (!CanConstruct(value))
             {
                 // The default holds 0.0, which looks like a valid value, so callers must rely on
-                // the return value rather than on @double.
-                @double = default(NonnegativeDouble);
+                // the return value rather than on instance.
+                instance = default(NonnegativeDouble);
                 return false;
             }
-            @double = new NonnegativeDouble(value);
+            instance = new NonnegativeDouble(value);
             return true;
         }
 
         /// <summary>
         /// Tests if two instances are equal in value.
         /// </summary>
-        /// <param name="double">The instance to test against.</param>
-        public bool Equals(NonnegativeDouble @double)
+        /// <param name="other">The instance to test against.</param>
+        public bool Equals(NonnegativeDouble other)
         {
             // Uses double.Equals rather than ==. The two differ only for NaN, which this type
             // never admits.
-            return Value.Equals(@double.Value);
+            return Value.Equals(other.Value);
         }
 
         /// <summary>
         /// Tests if this instance is of the same type and whether its value is equal to another object.
         /// </summary>
-        /// <param name="object">Object to test against.</param>
-        public override bool Equals(object @object)
+        /// <param name="obj">Object to test against.</param>
+        public override bool Equals(object obj)
         {
-            return @object is NonnegativeDouble && Equals((NonnegativeDouble)@object);
+            return obj is NonnegativeDouble other && Equals(other);
         }
 
         /// <summary>
@@ -103,12 +102,12 @@ namespace Prilarel.Model.Shared
         /// for interacting with this type that our question worthy. Adding an operator is done with any operator that would otherwise
         /// just rely on the type system ignoring our goals.
         /// </summary>
-        /// <param name="double">Instance to convert to a double</param>
-        public static implicit operator double(NonnegativeDouble @double)
+        /// <param name="instance">Instance to convert to a double</param>
+        public static implicit operator double(NonnegativeDouble instance)
         {
             // Arithmetic on instances goes through this conversion and yields a plain double. A
             // result such as a difference is never rechecked and may be negative.
-            return @double.Value;
+            return instance.Value;
         }
 
         /// <summary>
