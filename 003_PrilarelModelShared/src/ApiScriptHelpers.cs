@@ -48,7 +48,7 @@ namespace Prilarel.Model.Shared
         {
             // An unknown type gives a fresh empty list. A stored null list also comes back
             // empty, so callers never see null.
-            return AllEnums.TryGetValue(type, out var returnsEnums) ? returnsEnums ?? [] : [];
+            return AllEnums.TryGetValue(type, out var enums) ? enums ?? [] : [];
         }
 
         /// <summary>
@@ -57,10 +57,10 @@ namespace Prilarel.Model.Shared
         /// </summary>
         public static void RegisterEnum(string section, string type, string name, string description)
         {
-            var tmp = new ApiScriptEnum { Type = type.Trim(), Name = name.Trim(), Description = description };
+            var scriptEnum = new ApiScriptEnum { Type = type.Trim(), Name = name.Trim(), Description = description };
 
-            if (!AllEnums.ContainsKey(tmp.Type)) AllEnums[tmp.Type] = [];
-            AllEnums[tmp.Type].Add(tmp);
+            if (!AllEnums.ContainsKey(scriptEnum.Type)) AllEnums[scriptEnum.Type] = [];
+            AllEnums[scriptEnum.Type].Add(scriptEnum);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Prilarel.Model.Shared
                 var scriptFunction = library.Functions[i];
 
                 // Register the function for every resource type if it supports all of them.
-                if (library.Functions[i].AllResourceTypes)
+                if (scriptFunction.AllResourceTypes)
                 {
                     foreach (var resourceType in Enum.GetValues<ResourceType>())
                     {
@@ -96,9 +96,9 @@ namespace Prilarel.Model.Shared
                     var supportedResourceTypes = new HashSet<ResourceType>();
                     // The same type listed twice adds the function twice to the lists for that
                     // type. The HashSet only affects the unsupported pass.
-                    for (var j = 0; j < library.Functions[i].ResourceTypes!.Count; ++j)
+                    for (var j = 0; j < scriptFunction.ResourceTypes!.Count; ++j)
                     {
-                        var resourceType = library.Functions[i].ResourceTypes![j];
+                        var resourceType = scriptFunction.ResourceTypes![j];
                         supportedResourceTypes.Add(resourceType);
 
                         if (!FunctionsByLibrary[resourceType].ContainsKey(library.Name))
@@ -172,22 +172,22 @@ namespace Prilarel.Model.Shared
             // because the list is captured now.
             ReturnEnums = ApiScriptDb.GetEnums(ReturnType.StartsWith("C_") ? ReturnType : "");
 
-            var resourceTypesString = DeserializeStringList(UtilityDeserializer.ReadString(serializedObject, "SCRIPT_TYPE"), ',');
+            var resourceTypeNames = DeserializeStringList(UtilityDeserializer.ReadString(serializedObject, "SCRIPT_TYPE"), ',');
             ResourceTypes = new();
-            for (var i = 0; i < resourceTypesString.Count; ++i)
+            for (var i = 0; i < resourceTypeNames.Count; ++i)
             {
                 // Parsing ignores case. Unrecognised names, including "all", are skipped here and
                 // only take part in the "all" check below. For example, "Chart, ALL" gives [Chart]
                 // and sets AllResourceTypes, if Chart is a member of the enum.
-                if (Enum.TryParse<ResourceType>(resourceTypesString[i], true, out var resourceType))
+                if (Enum.TryParse<ResourceType>(resourceTypeNames[i], true, out var resourceType))
                 {
                     ResourceTypes.Add(resourceType);
                 }
                 // Lowercased so that the "all" check matches any capitalisation.
-                resourceTypesString[i] = resourceTypesString[i].ToLower();
+                resourceTypeNames[i] = resourceTypeNames[i].ToLower();
             }
 
-            if (resourceTypesString.Contains("all"))
+            if (resourceTypeNames.Contains("all"))
                 AllResourceTypes = true;
 
             var parametersNode = UtilityDeserializer.GetChild(serializedObject, "PARAMETERS");
@@ -209,17 +209,17 @@ namespace Prilarel.Model.Shared
         /// </summary>
         public static List<string> DeserializeStringList(string list, char delimiter)
         {
-            var arrayString = list.Split(delimiter);
-            var itemArray = new List<string>(arrayString.Length);
-            for (var i = 0; i < arrayString.Length; ++i)
+            var parts = list.Split(delimiter);
+            var items = new List<string>(parts.Length);
+            for (var i = 0; i < parts.Length; ++i)
             {
-                arrayString[i] = arrayString[i].Trim();
-                if (arrayString[i].Length > 0)
+                parts[i] = parts[i].Trim();
+                if (parts[i].Length > 0)
                 {
-                    itemArray.Add(arrayString[i]);
+                    items.Add(parts[i]);
                 }
             }
-            return itemArray;
+            return items;
         }
 
         /// <summary>
