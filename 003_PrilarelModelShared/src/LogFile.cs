@@ -214,10 +214,10 @@ namespace Prilarel.Model.Shared
             {
                 InitMessages(resourceId);
                 var messages = new List<LogMessage>();
-                var messages2 = _messagesBy[resourceId];
-                for (var i = 0; i < messages2.Count; ++i)
+                var resourceMessages = _messagesBy[resourceId];
+                for (var i = 0; i < resourceMessages.Count; ++i)
                 {
-                    if (messages2[i].Symbol == fullSymbol) messages.Add(messages2[i]);
+                    if (resourceMessages[i].Symbol == fullSymbol) messages.Add(resourceMessages[i]);
                 }
                 return messages.ToArray();
             }

@@ -115,9 +115,7 @@ public static class MiscExtensions
 	{
 		if (string1.Length < string2.Length)
 		{
-			var tmp = string2;
-			string2 = string1;
-			string1 = tmp;
+			(string1, string2) = (string2, string1);
 		}
 
 		// This algorithm is memory-friendly.
