@@ -37,12 +37,12 @@ public static class LinqExtensions
 
 	public static TItem? Mode<TItem>(this IEnumerable<TItem> items)
 	{
-		TItem[] array = items.ToArray();
-		if (array.Length == 0)
+		TItem[] itemsArr = items.ToArray();
+		if (itemsArr.Length == 0)
 		{
 			return default(TItem);
 		}
-		return array.GroupBy(item => item).MaxBy(g => g.Count()).FirstOrDefault();
+		return itemsArr.GroupBy(item => item).MaxBy(g => g.Count()).FirstOrDefault();
 	}
 
 	public static IEnumerable<T[]> GetSubsets<T>(this IEnumerable<T> items, int size)
