@@ -8,9 +8,9 @@ public static class LinqExtensions
 {
 	public static bool IsIdenticalSet<TItem>(this IEnumerable<TItem> set1, IEnumerable<TItem> set2)
 	{
-		HashSet<TItem> hashSet = new HashSet<TItem>(set1);
-		HashSet<TItem> other = new HashSet<TItem>(set2);
-		return hashSet.SetEquals(other);
+		HashSet<TItem> firstSet = new HashSet<TItem>(set1);
+		HashSet<TItem> secondSet = new HashSet<TItem>(set2);
+		return firstSet.SetEquals(secondSet);
 	}
 
 	public static bool AllSetsIdentical<TItem>(this IEnumerable<IEnumerable<TItem>> sets)
