@@ -248,8 +248,6 @@ namespace Prilarel.Model.Shared
 
         public static string FormatBarSize(this BarType barType, double barSize)
         {
-            string size = barSize.ToString();
-
             if (barType is BarType.PointAndFigureClose or BarType.PointAndFigureHighLow)
             {
                 // box size(include scale), reversalamount x scale
@@ -278,7 +276,7 @@ namespace Prilarel.Model.Shared
 
                 return $"{reversalamount}x{scale}x{type}";
             }
-            else return size;
+            else return barSize.ToString();
         }
 
         /// <summary>
